@@ -1,0 +1,61 @@
+namespace Evvinor.Plugin.Podcast.Commands
+{
+    // CommandName
+    public enum PodcastCommandName
+    {
+        AddChannel,
+        SetPage,
+        SelectChannel,
+        Download,
+        PlayPostItem,
+        PlayStopPostItem,
+        PlayPausePostItem,
+        CheckGroupExist,
+        IsURLExist,
+        IsURLAvailable,
+        CreateAddChannelVM,
+        SetListViewMode,
+        AddGroup,
+        CheckGroup,
+        UpdateAllChannels,
+        DownloadSetting,
+        ExportChannelList,
+        ImportChannelList,
+        ChangedPosition,
+        GroupRename,
+        Delete,
+        Update,
+        CancelSubscription,
+        Subscription,
+        ReadContents,
+        UnReadContents,
+        BurnCDData,
+        BurnCDAudio,
+        ChannelInfo,
+        IsNewChannel,
+        CancelDownload,
+        BurnCDOpen,
+        SendToDeviceOpen,
+        SendToDevice,
+        ModifyChannel,
+        GetNewGroupName,
+        PreviewClose,
+        Close,
+        OpenPropertyPopup,
+        CopyPodcast,
+        PastePodcast,
+        Search,
+        SaveToDB,
+        DragStart,
+        CloseViewModel,
+        PodcastUnload,
+        SelectPost,
+        CheckValidPodcast
+    };
+
+    public enum CommandResult
+    {
+        Success,
+        Fail
+    }
+}

@@ -1,0 +1,20 @@
+namespace Evvinor.Plugin.Podcast.Commands
+{
+    using System.Collections;
+    using System.Collections.Generic;
+
+    public class ChangedPositionArgs : PodcastCommandArgs
+    {
+        public ChangedPositionArgs(IList targer,int oneDepthIndex, int twoDepthIndex)
+            : base()
+        {
+            this.CommandName = PodcastCommandName.ChangedPosition;
+            this.Target = targer;
+            this.OneDepthIndex = oneDepthIndex;
+            this.TwoDepthIndex = twoDepthIndex;
+        }
+        public IList Target { get; set; }
+        public int OneDepthIndex { get; set; }
+        public int TwoDepthIndex { get; set; }
+    }
+}

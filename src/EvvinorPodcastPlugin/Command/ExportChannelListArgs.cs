@@ -1,0 +1,10 @@
+namespace Evvinor.Plugin.Podcast.Commands
+{
+    public class ExportChannelListArgs : PodcastCommandArgs
+    {
+        public ExportChannelListArgs() : base()
+        {
+            this.CommandName = PodcastCommandName.ExportChannelList;
+        }
+    }
+}
