@@ -6,7 +6,6 @@ using System.Collections.Specialized;
 using System.Windows;
 using Evvinor.Interface.MainUI;
 using Evvinor.Interface.Multimedia;
-using Evvinor.Common.Multimedia;
 
 namespace Evvinor.Plugin.Podcast
 {       
@@ -380,7 +379,7 @@ namespace Evvinor.Plugin.Podcast
 			long fileSize = 0;
 			foreach (PodcastPostItem postItem in ChannelItemCollection)
 			{
-				if (postItem.Status == PodcastPostItemStatus.New || postItem.Status == PodcastPostItemStatus.Downloaded)
+				if (postItem.Status == PodcastPostItemStatus.New || postItem.Status == PodcastPostItemStatus.Default)
 				{
 					fileSize += postItem.Media.Length;
 				}
@@ -472,7 +471,7 @@ namespace Evvinor.Plugin.Podcast
 
 			foreach (PodcastPostItem postItem in ChannelItemCollection)
 			{
-				if (postItem.Status != PodcastPostItemStatus.Downloaded && postItem.Status != PodcastPostItemStatus.New)
+				if (postItem.Status != PodcastPostItemStatus.Default && postItem.Status != PodcastPostItemStatus.New)
 				{
 					count++;
 				}

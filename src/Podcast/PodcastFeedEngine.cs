@@ -147,7 +147,7 @@ namespace Evvinor.Plugin.Podcast.Common
 		{
 			if (this.IsNetworkAvailable() == false)
 			{
-				Plugin.PluginHost.EvvinorLogger.Log("[KOR21727] Network in not Available");
+				Podcast.Plugin.PluginHost.EvvinorLogger.Log("[KOR21727] Network in not Available");
 				feedTask.IsSuccess = UpdateResult.NetworkError;
 				this.ReturnBackTask(feedTask);
 				return;
@@ -172,7 +172,7 @@ namespace Evvinor.Plugin.Podcast.Common
 					int timeout = 30000;
 					HttpWebRequest myRequest;
 					myRequest = (HttpWebRequest)WebRequest.Create(feedTask.Url);
-					Plugin.PluginHost.EvvinorLogger.Log("WebRequest Create");
+					Podcast.Plugin.PluginHost.EvvinorLogger.Log("WebRequest Create");
 					myRequest.Timeout = timeout;
 					myRequest.Method = "GET";
 					myRequest.UserAgent = "QUAVILOR_EVVINOR";
@@ -181,15 +181,15 @@ namespace Evvinor.Plugin.Podcast.Common
 					Stream myStream;
 					myStream = myResponse.GetResponseStream();
 					StreamReader myStreamReader;
-					Plugin.PluginHost.EvvinorLogger.Log("WebRequest GetResponse");
+					Podcast.Plugin.PluginHost.EvvinorLogger.Log("WebRequest GetResponse");
 					myStream.ReadTimeout = timeout;
 					myStreamReader = new StreamReader(myStream, Encoding.UTF8);
 					rssXml = myStreamReader.ReadToEnd();
-					Plugin.PluginHost.EvvinorLogger.Log(string.Format("XML Stream Read"));
+					Podcast.Plugin.PluginHost.EvvinorLogger.Log(string.Format("XML Stream Read"));
 				}
 				catch (WebException ex)
 				{
-					Plugin.PluginHost.EvvinorLogger.Log(string.Format("[KOR21727] WebException - {0}", ex.Status.ToString()));
+					Podcast.Plugin.PluginHost.EvvinorLogger.Log(string.Format("[KOR21727] WebException - {0}", ex.Status.ToString()));
 					if (ex.Status == WebExceptionStatus.Timeout)
 					{
 						feedTask.IsSuccess = UpdateResult.NetworkError;
@@ -227,7 +227,7 @@ namespace Evvinor.Plugin.Podcast.Common
 				}
 				catch (Exception ex)
 				{
-					Plugin.PluginHost.EvvinorLogger.Log(string.Format("[KOR21727] Exception - {0}", ex.Message));
+					Podcast.Plugin.PluginHost.EvvinorLogger.Log(string.Format("[KOR21727] Exception - {0}", ex.Message));
 					feedTask.IsSuccess = UpdateResult.Fail;
 					this.ReturnBackTask(feedTask);
 					return;
@@ -242,7 +242,7 @@ namespace Evvinor.Plugin.Podcast.Common
 						xmlDoc = new XmlDocument();
 						xmlDoc.XmlResolver = null;
 						xmlDoc.LoadXml(rssXml);
-						Plugin.PluginHost.EvvinorLogger.Log(string.Format("LoadXML"));
+						Podcast.Plugin.PluginHost.EvvinorLogger.Log(string.Format("LoadXML"));
 						XmlNode rootNode = null;
 						for (int i = 0; i < xmlDoc.ChildNodes.Count; i++)
 						{
@@ -345,14 +345,14 @@ namespace Evvinor.Plugin.Podcast.Common
 					}
 					catch (XmlException ex)
 					{
-						Plugin.PluginHost.EvvinorLogger.Log(string.Format("[KOR21727] XmlException - {0}", ex.Message));
+						Podcast.Plugin.PluginHost.EvvinorLogger.Log(string.Format("[KOR21727] XmlException - {0}", ex.Message));
 						feedTask.IsSuccess = UpdateResult.Fail;
 						this.ReturnBackTask(feedTask);
 						return;
 					}
 					catch (Exception ex)
 					{
-						Plugin.PluginHost.EvvinorLogger.Log(string.Format("[KOR21727] Exception - {0}", ex.Message));
+						Podcast.Plugin.PluginHost.EvvinorLogger.Log(string.Format("[KOR21727] Exception - {0}", ex.Message));
 						feedTask.IsSuccess = UpdateResult.Fail;
 						this.ReturnBackTask(feedTask);
 						return;

@@ -11,8 +11,6 @@ using System.IO;
 using Evvinor.Interface.Multimedia;
 using Evvinor.UI.Dialogs;
 using System.Collections.ObjectModel;
-using Evvinor.Interface;
-using Podcast.Plugin;
 using Evvinor.Locale.Resources;
 using System.Net;
 using System.Xml;
@@ -139,7 +137,7 @@ namespace Evvinor.Plugin.Podcast.Common
         private static ObservableCollection<PodcastDeviceInfo> GetPodcastDeviceList()
         {
             System.Collections.ObjectModel.ObservableCollection<PodcastDeviceInfo> deviceInfos = new System.Collections.ObjectModel.ObservableCollection<PodcastDeviceInfo>();
-            IList<IDeviceInfo> connectedDevices = PluginHost.DeviceCenter.GetConnectedDeviceList();
+            IList<IDeviceInfo> connectedDevices = Podcast.Plugin.PluginHost.DeviceCenter.GetConnectedDeviceList();
 
             PodcastDeviceInfo podcastDeviceInfo;
             PodcastDeviceDriveInfo podcastDeviceDriveInfo;
@@ -250,7 +248,7 @@ namespace Evvinor.Plugin.Podcast.Common
                     // SKT_IsUsePhoneinfo
                     if (IsUsePhoneinfo(podcastDeviceInfo.DeviceDriveInfo[j].DeviceConnectionInfo.Parent))
                     {
-                        IDeviceHelper deviceHelper = PluginHost.DeviceCenter.GetDeviceHelper(podcastDeviceInfo.DeviceDriveInfo[j].DeviceConnectionInfo.Parent);
+                        IDeviceHelper deviceHelper = Podcast.Plugin.PluginHost.DeviceCenter.GetDeviceHelper(podcastDeviceInfo.DeviceDriveInfo[j].DeviceConnectionInfo.Parent);
                         IDeviceConnectionInfo deviceConnectionInfo = podcastDeviceInfo.DeviceDriveInfo[j].DeviceConnectionInfo;
                         if (deviceConnectionInfo != null
                             && deviceConnectionInfo.Parent != null
@@ -406,7 +404,7 @@ namespace Evvinor.Plugin.Podcast.Common
 
                 for (int j = 0; j < deviceDriveInfoList.Count; j++)
                 {
-                    IDeviceHelper deviceHelper = PluginHost.DeviceCenter.GetDeviceHelper(podcastDeviceInfo.DeviceDriveInfo[j].DeviceConnectionInfo.Parent);
+                    IDeviceHelper deviceHelper = Podcast.Plugin.PluginHost.DeviceCenter.GetDeviceHelper(podcastDeviceInfo.DeviceDriveInfo[j].DeviceConnectionInfo.Parent);
                     IDeviceConnectionInfo deviceConnectionInfo = podcastDeviceInfo.DeviceDriveInfo[j].DeviceConnectionInfo;
                     if (deviceConnectionInfo != null
                         && deviceConnectionInfo.Parent != null
@@ -542,7 +540,7 @@ namespace Evvinor.Plugin.Podcast.Common
         public static bool WriteChannelFileFromChannelInfo(PodcastChannelInfo channelInfo)
         {
             //make channel title to filename
-            string saveChannelPath = PluginHost.EnvironVar.DefaultPodcastFolder + @"\" + PodcastUtil.ConvertAvailableFileName(channelInfo.Title);
+            string saveChannelPath = Podcast.Plugin.PluginHost.EnvironVar.DefaultPodcastFolder + @"\" + PodcastUtil.ConvertAvailableFileName(channelInfo.Title);
 
             //get channel image
             WebClient webClient = new PodcastWebClient();
@@ -642,7 +640,8 @@ namespace Evvinor.Plugin.Podcast.Common
             {
                 humanReadableTimeString = RFCString.Remove(zonePostion);
                 string zoneTime = RFCString.Substring(zonePostion);
-                GMTOffset = PodcastUtil.IntParse(zoneTime) / 100;
+                int zone = PodcastUtil.IntParse(zoneTime);
+                GMTOffset = zone / 100 + (zone % 100) / 60.0;
             }
             else
             {
@@ -743,7 +742,7 @@ namespace Evvinor.Plugin.Podcast.Common
                     humanReadableTimeString = RFCString.Remove(codePosition);
                     GMTOffset = -10;
                 }
-                else if ((codePosition = RFCString.IndexOf(" HADT")) > 0)
+                else if ((codePosition = RFCString.IndexOf(" HAST")) > 0)
                 {
                     humanReadableTimeString = RFCString.Remove(codePosition);
                     GMTOffset = -10;
@@ -956,8 +955,8 @@ namespace Evvinor.Plugin.Podcast.Common
         {
             if (Path.HasExtension(mediaUrl))
             {
-                EMediaType type = PluginHost.FileFormatManager.RetrieveFileMediaType(mediaUrl);
-                if ((type & EMediaType.Audio) > 0 && typeAttribute.Contains(@"video"))
+                EMediaType type = Podcast.Plugin.PluginHost.FileFormatManager.RetrieveFileMediaType(mediaUrl);
+                if ((type & EMediaType.Music) > 0 && typeAttribute.Contains(@"video"))
                 {
                     return @"audio/mpeg";
                 }
@@ -965,7 +964,7 @@ namespace Evvinor.Plugin.Podcast.Common
                 {
                     return @"video/mpeg";
                 }
-                else if ((type & EMediaType.Audio) > 0 && !typeAttribute.Contains(@"audio"))
+                else if ((type & EMediaType.Music) > 0 && !typeAttribute.Contains(@"audio"))
                 {
                     return @"audio/" + typeAttribute;
                 }

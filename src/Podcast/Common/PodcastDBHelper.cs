@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Evvinor.Interface;
 using Evvinor.Interface.Database;
 using Evvinor.Interface.Multimedia;
 
@@ -12,7 +11,7 @@ namespace Evvinor.Plugin.Podcast.Common
         {
             get
             {
-                return Plugin.PluginHost.PodcastDB;
+                return Podcast.Plugin.PluginHost.PodcastDB;
             }
         }
 
@@ -20,7 +19,7 @@ namespace Evvinor.Plugin.Podcast.Common
         {
             get
             {
-                return Plugin.PluginHost.CoreDBManager;
+                return Podcast.Plugin.PluginHost.CoreDBManager;
             }
         }
 
@@ -71,7 +70,7 @@ namespace Evvinor.Plugin.Podcast.Common
 
             if (oGroupTable.PrimaryKey.Length <= 0)
             {
-                Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddGroup PrimaryKey.Length <= 0");
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddGroup PrimaryKey.Length <= 0");
             }
             else
             {
@@ -95,7 +94,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch (Exception e)
             {
-                Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddGroup Failed"); ;
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddGroup Failed"); ;
                 return false;
             }
 
@@ -170,7 +169,7 @@ namespace Evvinor.Plugin.Podcast.Common
 
             if (oChannelTable.PrimaryKey.Length <= 0)
             {
-                Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddChannel PrimaryKey.Length <= 0");
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddChannel PrimaryKey.Length <= 0");
             }
             else
             {
@@ -194,7 +193,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch (Exception e)
             {
-                Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddChannel Failed"); ;
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddChannel Failed"); ;
                 return false;
             }
             return true;
@@ -266,10 +265,10 @@ namespace Evvinor.Plugin.Podcast.Common
                 row[0].Delete();
                 Manager.UpdateTable(postTable.TableName);
 
+                PodcastDBHelper.DeleteMediaInfo(nID);
+
                 return true;
             }
-
-            PodcastDBHelper.DeleteMediaInfo(nID);
 
             return false;
         }
@@ -314,7 +313,7 @@ namespace Evvinor.Plugin.Podcast.Common
 
             if (postTable.PrimaryKey.Length <= 0)
             {
-                Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddPost PrimaryKey.Length <= 0");
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddPost PrimaryKey.Length <= 0");
             }
             else
             {
@@ -351,7 +350,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch (Exception e)
             {
-                Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddPost Failed"); ;
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddPost Failed"); ;
                 return false;
             }
 
@@ -430,7 +429,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch (Exception e)
             {
-                Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddMedia Failed"); ;
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddMedia Failed"); ;
                 return false;
             }
             return true;
@@ -498,7 +497,7 @@ namespace Evvinor.Plugin.Podcast.Common
                 return false;
 
             DataTable mediaTable = PodcastDBClient.MediasTable;
-            DataRow[] row = mediaTable.Select("NID=" + postNID);
+            DataRow[] row = mediaTable.Select("PostNID=" + postNID);
             if (row != null)
             {
                 foreach (DataRow mediaRow in row)
@@ -524,7 +523,7 @@ namespace Evvinor.Plugin.Podcast.Common
                 //동영상으로 받는 경우가 있어서
                 if (!string.IsNullOrEmpty(mediaInfo.FilePath))
                 {
-                    EMediaType media = Plugin.PluginHost.FileFormatManager.RetrieveFileMediaType(mediaInfo.FilePath);
+                    EMediaType media = Podcast.Plugin.PluginHost.FileFormatManager.RetrieveFileMediaType(mediaInfo.FilePath);
                     if (media.HasFlag(EMediaType.DetailAudio) &&
                         mediaInfo.Type.Contains("video"))
                     {

@@ -1,5 +1,4 @@
 using System;
-using Evvinor.Plugin.Podcast.Plugin;
 using Microsoft.Win32;
 using Evvinor.Common.Util;
 

@@ -13,7 +13,6 @@ using System;
 using Evvinor.MVVM;
 using Evvinor.UI.Controls;
 using GongSolutions.Wpf.DragDrop;
-using Evvinor.Plugin.Podcast.Data;
 using Evvinor.Plugin.Podcast.ViewModel;
 using Evvinor.Interface.Multimedia;
 
@@ -45,7 +44,7 @@ namespace Evvinor.Plugin.Podcast
         {
             if (MainView == null)
             {
-                MainView = new PodcastManagerView();
+                MainView = new PodcastManagerView { DataContext = new MainVM() };
             }
 
             base.LoadPlugin();
@@ -227,7 +226,7 @@ namespace Evvinor.Plugin.Podcast
                         PodcastManagerView view = null;
                         if (this.MainView == null)
                         {
-                            view = new PodcastManagerView();
+                            view = new PodcastManagerView { DataContext = new MainVM() };
                             this.MainView = view;
                         }
                         else

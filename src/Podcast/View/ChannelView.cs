@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.IO;
 using System.Windows.Threading;
-using Evvinor.Interface;
 using Evvinor.Interface.Multimedia;
 using Evvinor.Interface.Util;
 using Evvinor.Common.Util;
@@ -22,7 +21,6 @@ using Evvinor.UI.Controls;
 using Evvinor.UI.Dialogs;
 using Evvinor.UI.Util;
 using GongSolutions.Wpf.DragDrop;
-using Evvinor.Common.Multimedia;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -289,7 +287,7 @@ namespace Evvinor.Plugin.Podcast.View
             _thumbView = VisualTreeSearch.GetDescendantByType(_mainView.MainListView, typeof(ThumbnailSubView)) as ThumbnailSubView;
             if (_thumbView != null)
             {
-                _thumbView.ui_lsvChannels.Items.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(ChannelView_CollectionChanged);
+                ((System.Collections.Specialized.INotifyCollectionChanged)_thumbView.ui_lsvChannels.Items).CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(ChannelView_CollectionChanged);
             }
             this.PreviewKeyDown += new KeyEventHandler(ChannelView_PreviewKeyDown);
 
@@ -365,7 +363,7 @@ namespace Evvinor.Plugin.Podcast.View
                 {
                     PodcastPostItem postItem = ui_lsvPost.SelectedItem as PodcastPostItem;
                     if (postItem != null
-                        && (postItem.Status == PodcastPostItemStatus.Downloaded || postItem.Status == PodcastPostItemStatus.New)
+                        && (postItem.Status == PodcastPostItemStatus.Default || postItem.Status == PodcastPostItemStatus.New)
                         && (!postItem.Media.FilePath.Equals(Podcast.Plugin.PluginHost.Player.Source)
                         || Podcast.Plugin.PluginHost.Player.CurrentPlayState != PlayStates.Playing))
                     {
@@ -415,7 +413,7 @@ namespace Evvinor.Plugin.Podcast.View
             PodcastPostItem postItem = ui_lsvPost.SelectedItem as PodcastPostItem;
             if (postItem != null)
             {
-                if (postItem.Status == PodcastPostItemStatus.Downloaded || postItem.Status == PodcastPostItemStatus.New)
+                if (postItem.Status == PodcastPostItemStatus.Default || postItem.Status == PodcastPostItemStatus.New)
                 {
                     Play();
                 }
@@ -495,7 +493,7 @@ namespace Evvinor.Plugin.Podcast.View
                 {
                     foreach (PodcastPostItem item in ui_lsvPost.SelectedItems)
                     {
-                        if (item.Status == PodcastPostItemStatus.Downloaded
+                        if (item.Status == PodcastPostItemStatus.Default
                             || item.Status == PodcastPostItemStatus.New)
                         {
                             isExistTransferTarget = true;
@@ -522,7 +520,7 @@ namespace Evvinor.Plugin.Podcast.View
                 IList targetList = ui_lsvPost.SelectedItems.Count > 0 ? ui_lsvPost.SelectedItems : ui_lsvPost.Items;
                 foreach (PodcastPostItem item in targetList)
                 {
-                    if (item.Status == PodcastPostItemStatus.Downloaded
+                    if (item.Status == PodcastPostItemStatus.Default
                         || item.Status == PodcastPostItemStatus.New)
                     {
                         _mainView.DisplayStatusbar.EpisodeSumValue++;
@@ -1341,7 +1339,7 @@ namespace Evvinor.Plugin.Podcast.View
 
                                 foreach (PodcastPostItem item in ui_lsvPost.SelectedItems)
                                 {
-                                    if (item.Status == PodcastPostItemStatus.Downloaded
+                                    if (item.Status == PodcastPostItemStatus.Default
                                         || item.Status == PodcastPostItemStatus.New)
                                     {
                                         rightButton.IsEnabled = true;
@@ -1351,10 +1349,10 @@ namespace Evvinor.Plugin.Podcast.View
                             }
                             else
                             {
-                                if (selitem.Status == PodcastPostItemStatus.Downloaded
+                                if (selitem.Status == PodcastPostItemStatus.Default
                                         || selitem.Status == PodcastPostItemStatus.New)
                                 {
-                                    rightButton.Header = (selitem.PlayStatus == PlayStates.Playing) ? Res.
+                                    rightButton.Header = (selitem.PlayStatus == PostPlayStatus.Play) ? Res.
                                     MNU_Pause : Res.MNU_PlayBack;
                                     rightButton.IsEnabled = true;
                                 }
@@ -1394,7 +1392,7 @@ namespace Evvinor.Plugin.Podcast.View
                             {
                                 rightButton.Header = Res.MNU_DownloadPodcast;
                             }
-                            else if (selitem.Status == PodcastPostItemStatus.Downloaded ||
+                            else if (selitem.Status == PodcastPostItemStatus.Default ||
                                 selitem.Status == PodcastPostItemStatus.New)
                             {
                                 rightButton.IsEnabled = false;
@@ -1455,7 +1453,7 @@ namespace Evvinor.Plugin.Podcast.View
 
                                 foreach (PodcastPostItem postItem in ui_lsvPost.SelectedItems)
                                 {
-                                    if (postItem.Status == PodcastPostItemStatus.Downloaded
+                                    if (postItem.Status == PodcastPostItemStatus.Default
                                         || postItem.Status == PodcastPostItemStatus.New)
                                     {
                                         bEditMetadataEnabled = true;
@@ -1474,7 +1472,7 @@ namespace Evvinor.Plugin.Podcast.View
                                     lastChannelEditSeparator = false;
                                 }
                             }
-                            else if (selitem.Status == PodcastPostItemStatus.Downloaded
+                            else if (selitem.Status == PodcastPostItemStatus.Default
                                 || selitem.Status == PodcastPostItemStatus.New)
                             {
                                 rightButton.Visibility = System.Windows.Visibility.Visible;
@@ -1508,7 +1506,7 @@ namespace Evvinor.Plugin.Podcast.View
                             rightButton.IsEnabled = true;
                             rightButton.Visibility = System.Windows.Visibility.Collapsed;
                         }
-                        else if (selitem.Status == PodcastPostItemStatus.Downloaded
+                        else if (selitem.Status == PodcastPostItemStatus.Default
                                         || selitem.Status == PodcastPostItemStatus.New)
                         {
                             rightButton.IsEnabled = true;
@@ -1528,7 +1526,7 @@ namespace Evvinor.Plugin.Podcast.View
                         {
                             rightButton.IsEnabled = false;
                         }
-                        else if (selitem.Status == PodcastPostItemStatus.Downloaded
+                        else if (selitem.Status == PodcastPostItemStatus.Default
                             || selitem.Status == PodcastPostItemStatus.New)
                         {
                             rightButton.IsEnabled = true;
@@ -1575,7 +1573,7 @@ namespace Evvinor.Plugin.Podcast.View
                                 return;
                             }
                            
-                            if (postItem.Status == PodcastPostItemStatus.Downloaded
+                            if (postItem.Status == PodcastPostItemStatus.Default
                                        || postItem.Status == PodcastPostItemStatus.New)
                             {
                                 PodcastUtil.AddMenuItemByTransferDevice(rightButton,
@@ -2036,7 +2034,7 @@ namespace Evvinor.Plugin.Podcast.View
             {
                 foreach (PodcastPostItem item in ui_lsvPost.Items)
                 {
-                    if (item.Status == PodcastPostItemStatus.Downloaded
+                    if (item.Status == PodcastPostItemStatus.Default
                         || item.Status == PodcastPostItemStatus.New)
                     {
                         originList.Add(item);
@@ -2061,7 +2059,7 @@ namespace Evvinor.Plugin.Podcast.View
 
                 foreach (PodcastPostItem item in ui_lsvPost.Items)
                 {
-                    if (item.Status == PodcastPostItemStatus.Downloaded
+                    if (item.Status == PodcastPostItemStatus.Default
                         || item.Status == PodcastPostItemStatus.New)
                     {
                         originList.Add(item);
@@ -2102,7 +2100,7 @@ namespace Evvinor.Plugin.Podcast.View
 
             foreach (PodcastPostItem item in ui_lsvPost.SelectedItems)
             {
-                if (item.Status == PodcastPostItemStatus.Downloaded
+                if (item.Status == PodcastPostItemStatus.Default
                     || item.Status == PodcastPostItemStatus.New)
                 {
                     list.Add(item);

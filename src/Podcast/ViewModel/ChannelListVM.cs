@@ -6,22 +6,15 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using Evvinor.Core;
-using Evvinor.DeviceMgr;
 using Evvinor.Locale.Resources;
 using Evvinor.MVVM;
 using Evvinor.Plugin.Podcast.Common;
 using Evvinor.Plugin.Podcast.Commands;
-using Evvinor.Plugin.Podcast.Views;
-using Podcast.Plugin;
 using Evvinor.Common.Util;
 using Evvinor.Plugin.ContentsManagerLib;
-using Evvinor.Interface.Multimedia.Podcast;
 using Evvinor.Interface.Multimedia.MediaPlay;
-using Evvinor.Logger;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Evvinor.UI.View.V2.Common2.Manager.CommonViews.Windows;
 using System.ComponentModel;
 using System.Windows.Controls;
 
@@ -479,11 +472,11 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 {
                     if (postItem.PlayStatus == PostPlayStatus.Play || postItem.PlayStatus == PostPlayStatus.Pause)
                     {
-                        PluginHost.Player.DisplayMessageMain = string.Empty;
-                        PluginHost.Player.Close();
-                        PluginHost.Player.Source = null;
-                        PluginHost.Player.PlayListProvider = null;
-                        PluginHost.Player.ResetMediaPlayControl();
+                        Podcast.Plugin.PluginHost.Player.DisplayMessageMain = string.Empty;
+                        Podcast.Plugin.PluginHost.Player.Close();
+                        Podcast.Plugin.PluginHost.Player.Source = null;
+                        Podcast.Plugin.PluginHost.Player.PlayListProvider = null;
+                        Podcast.Plugin.PluginHost.Player.ResetMediaPlayControl();
                     }
 
                     if (deleteDownloadedFile)
@@ -599,7 +592,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
         private void CancelSubscriptChannelForService(PodcastChannelInfo channel)
         {
-            PodcastManagerView managerView = (object)PluginHost.MainView as PodcastManagerView;
+            PodcastManagerView managerView = (object)Podcast.Plugin.MainView as PodcastManagerView;
             if (managerView != null && managerView.ServiceCallPodcast == true)
             {
                 managerView.ServiceCallPodcast = false;
@@ -655,7 +648,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             {
                 while (channelInfo.ChannelItemCollection.Count > maintainCount)
                 {
-                    DeletePost(channelInfo.ChannelItemCollection[0], false);
+                    DeletePost(channelInfo.ChannelItemCollection[channelInfo.ChannelItemCollection.Count - 1], false);
                 }
             }
 
@@ -686,7 +679,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
             if(channelInfo.ChannelState != ChannelStatus.InvalidRssError)
             {
-                string channelPath = PluginHost.EnvironVar.DefaultPodcastFolder + "\\" + PodcastUtil.ConvertAvailableFileName(channelInfo.Title);
+                string channelPath = Podcast.Plugin.PluginHost.EnvironVar.DefaultPodcastFolder + "\\" + PodcastUtil.ConvertAvailableFileName(channelInfo.Title);
                 if (!Directory.Exists(channelPath))
                 {
                     Directory.CreateDirectory(channelPath);
@@ -795,18 +788,18 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 channelFilter = string.Format("{0} LIKE '%{1}%'", "Title", EscapeFilterLikeValue(searchText));
                 isSearchWindow = true;
             }
-            DataTable groupTable = PluginHost.PodcastDB.GroupsTable;
+            DataTable groupTable = Podcast.Plugin.PluginHost.PodcastDB.GroupsTable;
             if (groupTable == null)
             {
                 return;
             }
 
             DataRow[] groupRows = groupTable.Select(string.Empty, "SortOrder");
-            DataTable channelTable = PluginHost.PodcastDB.ChannelsTable;
+            DataTable channelTable = Podcast.Plugin.PluginHost.PodcastDB.ChannelsTable;
             if (channelTable != null)
             {
                 DataRow[] channelRows = channelTable.Select(string.Empty, "SortOrder");
-                DataTable mediaTable = PluginHost.PodcastDB.MediasTable;
+                DataTable mediaTable = Podcast.Plugin.PluginHost.PodcastDB.MediasTable;
 
                 if (groupRows != null)
                 {
@@ -822,7 +815,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         }
                         catch (Exception)
                         {
-                            PluginHost.EvvinorLogger.Log("[InitializeChannelListData] GroupCollection Add Failed");
+                            Podcast.Plugin.PluginHost.EvvinorLogger.Log("[InitializeChannelListData] GroupCollection Add Failed");
                         }
                     }
                 }
@@ -835,7 +828,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         channelInfo.IsSearchedChannel = isSearchWindow;
                         channelInfo.ChannelItemCollection = new ObservableCollection<PodcastPostItem>();
 
-                        DataTable postTable = PluginHost.PodcastDB.PostsTable;
+                        DataTable postTable = Podcast.Plugin.PluginHost.PodcastDB.PostsTable;
                         if (postTable != null)
                         {
                             DataRow[] postRows = postTable.Select(channelFilter, string.Empty);
@@ -867,7 +860,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                                         }
                                         catch(Exception)
                                         {
-                                            PluginHost.EvvinorLogger.Log("[InitializeChannelListData] PodcastMediaInfo Add Failed");
+                                            Podcast.Plugin.PluginHost.EvvinorLogger.Log("[InitializeChannelListData] PodcastMediaInfo Add Failed");
                                         }
 
                                         postItem.ChannelTitle = channelInfo.Title;
@@ -881,7 +874,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                                         if (isExistMedia)
                                         {
                                             channelInfo.ChannelItemCollection.Add(postItem);
-                                            if (postItem.Status == PodcastPostItemStatus.New || postItem.Status == PodcastPostItemStatus.Downloaded)
+                                            if (postItem.Status == PodcastPostItemStatus.New || postItem.Status == PodcastPostItemStatus.Default)
                                             {
                                                 _mainMethods.GetDownloadCompletedPostCollection().Add(postItem);
                                             }
@@ -890,7 +883,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                                 }
                                 catch (Exception)
                                 {
-                                    PluginHost.EvvinorLogger.Log("[InitializeChannelListData] ChannelItemCollection Add Failed");
+                                    Podcast.Plugin.PluginHost.EvvinorLogger.Log("[InitializeChannelListData] ChannelItemCollection Add Failed");
                                 }
                             }
                         }
@@ -898,7 +891,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         channelInfo.UpdateLastBuildDate();
                         if (channelInfo.ChannelState != ChannelStatus.InvalidRssError)
                         {
-                            string channelPath = PluginHost.EnvironVar.DefaultPodcastFolder + "\\" + PodcastUtil.ConvertAvailableFileName(channelInfo.Title);
+                            string channelPath = Podcast.Plugin.PluginHost.EnvironVar.DefaultPodcastFolder + "\\" + PodcastUtil.ConvertAvailableFileName(channelInfo.Title);
                             if (!Directory.Exists(channelPath))
                             {
                                 Directory.CreateDirectory(channelPath);

@@ -3,7 +3,6 @@ using Evvinor.Plugin.Podcast.Commands;
 using System.Collections.ObjectModel;
 using Evvinor.Plugin.Podcast.Common;
 using Evvinor.Plugin.Podcast.Model;
-using Evvinor.Plugin.Podcast.UI;
 using Evvinor.Interface.Multimedia.Metadata;
 using Evvinor.Interface.Multimedia;
 using System.Windows;

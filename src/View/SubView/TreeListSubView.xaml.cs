@@ -13,13 +13,11 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using GongSolutions.Wpf.DragDrop;
-using Evvinor.Common.MainUI.Commom;
 using Evvinor.Common.Util;
 using Evvinor.Interface.Framework;
 using Evvinor.Interface.MainUI;
 using Evvinor.Interface.Multimedia;
 using Evvinor.Interface.Multimedia.MediaPlay;
-using Evvinor.Interface.Service;
 using Evvinor.Interface.Util;
 using Evvinor.Locale.Resources;
 using Evvinor.Plugin.Podcast.Commands;
@@ -588,7 +586,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			}
 			try
 			{
-				if (Plugin.IsPluginTreeItemSelected)
+				if (Podcast.Plugin.IsPluginTreeItemSelected)
 				{
 					TreeView treeView = Application.Current.MainWindow.FindName("ui_pluginTreeView") as TreeView;
 					if (treeView != null && treeView.SelectedItem != null)
@@ -596,7 +594,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 						SidebarItem = (treeView.SelectedItem as IPluginTreeItem);
 					}
 				}
-				mainView = (Plugin.MainView as PodcastManagerView);
+				mainView = (Podcast.Plugin.MainView as PodcastManagerView);
 
 				PreviewKeyDown += TreeListSubView_PreviewKeyDown;
 
@@ -634,10 +632,10 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					}
 					CheckIsEnableOfTransferDeivceButton();
 				}
-				if (Plugin.PluginHost.Player.VideoScreenView != null)
+				if (Podcast.Plugin.PluginHost.Player.VideoScreenView != null)
 				{
-					Plugin.PluginHost.Player.VideoScreenView.IsVisibleChanged -= VideoScreenView_IsVisibleChanged;
-					Plugin.PluginHost.Player.VideoScreenView.IsVisibleChanged += VideoScreenView_IsVisibleChanged;
+					Podcast.Plugin.PluginHost.Player.VideoScreenView.IsVisibleChanged -= VideoScreenView_IsVisibleChanged;
+					Podcast.Plugin.PluginHost.Player.VideoScreenView.IsVisibleChanged += VideoScreenView_IsVisibleChanged;
 				}
 				_mainVM = (mainView.DataContext as MainVM);
 				if (_mainVM != null)
@@ -648,7 +646,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			}
 			catch (Exception ex)
 			{
-				Plugin.EvvinorLogger.Log(ex.Message);
+				Podcast.Plugin.EvvinorLogger.Log(ex.Message);
 			}
 		}
 
@@ -696,9 +694,9 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			}
 			if (e.Key == Key.Left)
 			{
-				if (Plugin.PluginHost.Player.CurrentPlayState != PlayStates.STOP)
+				if (Podcast.Plugin.PluginHost.Player.CurrentPlayState != PlayStates.Stopped)
 				{
-					Plugin.PluginHost.Player.PlayPrev();
+					Podcast.Plugin.PluginHost.Player.PlayPrev();
 					return;
 				}
 			}
@@ -706,9 +704,9 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			{
 				if (e.Key == Key.Right)
 				{
-					if (Plugin.PluginHost.Player.CurrentPlayState != PlayStates.STOP)
+					if (Podcast.Plugin.PluginHost.Player.CurrentPlayState != PlayStates.Stopped)
 					{
-						Plugin.PluginHost.Player.PlayNext();
+						Podcast.Plugin.PluginHost.Player.PlayNext();
 						return;
 					}
 				}
@@ -721,7 +719,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 						{
 							object item = (treeListViewItem.DataContext == null) ? treeListViewItem.Header : treeListViewItem.DataContext;
 							PodcastPostItem podcastPostItem = item as PodcastPostItem;
-							if (podcastPostItem != null && (podcastPostItem.Status == PodcastPostItemStatus.Downloaded || podcastPostItem.Status == PodcastPostItemStatus.New) && (!podcastPostItem.Media.FilePath.Equals(Plugin.PluginHost.Player.Source) || Plugin.PluginHost.Player.CurrentPlayState != PlayStates.PLAYING))
+							if (podcastPostItem != null && (podcastPostItem.Status == PodcastPostItemStatus.Default || podcastPostItem.Status == PodcastPostItemStatus.New) && (!podcastPostItem.Media.FilePath.Equals(Podcast.Plugin.PluginHost.Player.Source) || Podcast.Plugin.PluginHost.Player.CurrentPlayState != PlayStates.Playing))
 							{
 								Play();
 								return;
@@ -732,14 +730,14 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					{
 						if (e.Key == Key.Space)
 						{
-							if (Plugin.PluginHost.Player.CurrentPlayState == PlayStates.PLAYING)
+							if (Podcast.Plugin.PluginHost.Player.CurrentPlayState == PlayStates.Playing)
 							{
-								Plugin.PluginHost.Player.Pause();
+								Podcast.Plugin.PluginHost.Player.Pause();
 								return;
 							}
-							if (Plugin.PluginHost.Player.CurrentPlayState == PlayStates.PAUSE)
+							if (Podcast.Plugin.PluginHost.Player.CurrentPlayState == PlayStates.Paused)
 							{
-								Plugin.PluginHost.Player.Play();
+								Podcast.Plugin.PluginHost.Player.Play();
 								return;
 							}
 						}
@@ -749,7 +747,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		}
 		private void VideoScreenView_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
-			if (!Plugin.PluginHost.Player.VideoScreenView.IsVisible && mainView != null)
+			if (!Podcast.Plugin.PluginHost.Player.VideoScreenView.IsVisible && mainView != null)
 			{
 				MainVM mainVM = mainView.DataContext as MainVM;
 				if (mainVM != null)
@@ -785,7 +783,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					}
 				}
 			}
-			if (Plugin.PluginHost.Player.VideoScreenView.IsVisible)
+			if (Podcast.Plugin.PluginHost.Player.VideoScreenView.IsVisible)
 			{
 				mainView.Visibility = Visibility.Collapsed;
 				return;
@@ -794,7 +792,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		}
 		internal void channel_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (SidebarItem == null && Plugin.IsPluginTreeItemSelected)
+			if (SidebarItem == null && Podcast.Plugin.IsPluginTreeItemSelected)
 			{
 				TreeView treeView = Application.Current.MainWindow.FindName("ui_pluginTreeView") as TreeView;
 				if (treeView != null && treeView.SelectedItem != null)
@@ -931,7 +929,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 						}
 					}
 					PodcastChannelInfo podcastChannelInfo4 = sender as PodcastChannelInfo;
-					Plugin.PluginHost.SendPluginMessage(PluginCategoryEnum.Service, "Evvinor.Plugin.PodcastService.PodcastService", podcastChannelInfo4.ChannelURL);
+					Podcast.Plugin.PluginHost.SendPluginMessage(PluginCategoryEnum.Service, "Evvinor.Plugin.PodcastService.PodcastService", podcastChannelInfo4.ChannelURL);
 					return;
 				}
 				if (e.PropertyName == "IsSelected")
@@ -1054,7 +1052,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			{
 				return;
 			}
-			if (podcastPostItem.Status == PodcastPostItemStatus.Downloaded || podcastPostItem.Status == PodcastPostItemStatus.New)
+			if (podcastPostItem.Status == PodcastPostItemStatus.Default || podcastPostItem.Status == PodcastPostItemStatus.New)
 			{
 				Play();
 				return;
@@ -1439,7 +1437,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				menuType = 3;
 				if (postItems.Count == 1)
 				{
-					if (postItems[0].Status == PodcastPostItemStatus.Downloaded || postItems[0].Status == PodcastPostItemStatus.New)
+					if (postItems[0].Status == PodcastPostItemStatus.Default || postItems[0].Status == PodcastPostItemStatus.New)
 					{
 						menuType = 6;
 					}
@@ -1452,7 +1450,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				{
 					foreach (PodcastPostItem podcastPostItem2 in postItems)
 					{
-						if (podcastPostItem2.Status == PodcastPostItemStatus.Downloaded || podcastPostItem2.Status == PodcastPostItemStatus.New)
+						if (podcastPostItem2.Status == PodcastPostItemStatus.Default || podcastPostItem2.Status == PodcastPostItemStatus.New)
 						{
 							menuType = 10;
 							break;
@@ -1470,7 +1468,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					{
 						foreach (PodcastPostItem podcastPostItem3 in postItems)
 						{
-							if (podcastPostItem3.Status == PodcastPostItemStatus.Downloaded || podcastPostItem3.Status == PodcastPostItemStatus.New)
+							if (podcastPostItem3.Status == PodcastPostItemStatus.Default || podcastPostItem3.Status == PodcastPostItemStatus.New)
 							{
 								menuType = 6;
 								break;
@@ -1594,7 +1592,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					if (Res.MNU_PlayBack == header || Res.MNU_Pause == header)
 					{
 						menuItem.Visibility = Visibility.Visible;
-						menuItem.Header = (selectedPost.PlayStatus == PlayStates.PLAYING) ? Res.MNU_Pause : Res.MNU_PlayBack;
+						menuItem.Header = (selectedPost.PlayStatus == PostPlayStatus.Play) ? Res.MNU_Pause : Res.MNU_PlayBack;
 					}
 					else if (Res.MNU_TransferDevice == header)
 					{
@@ -1632,7 +1630,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 								{
 									menuItem.Header = Res.MNU_CancleGetAll;
 								}
-								else if (podcastPostItem.Status == PodcastPostItemStatus.Downloaded || podcastPostItem.Status == PodcastPostItemStatus.New)
+								else if (podcastPostItem.Status == PodcastPostItemStatus.Default || podcastPostItem.Status == PodcastPostItemStatus.New)
 								{
 									menuItem.IsEnabled = false;
 								}
@@ -1699,7 +1697,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 									menuItem.Header = Res.MNU_CancleGetAll;
 									break;
 								}
-								if (podcastPostItem2.Status == PodcastPostItemStatus.Downloaded || podcastPostItem2.Status == PodcastPostItemStatus.New)
+								if (podcastPostItem2.Status == PodcastPostItemStatus.Default || podcastPostItem2.Status == PodcastPostItemStatus.New)
 								{
 									menuItem.IsEnabled = false;
 								}
@@ -1782,7 +1780,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		private void MakeMenuItemByTransferDevice(MenuItem menuItem)
 		{
 			bool hasTargetItem = false;
-			bool[] hasVELLAVANFeature = PodcastUtil.HasVELLAVANFeature();
+			bool[] hasVELLAVANFeature = PodcastUtil.HasSKTFeature();
 			foreach (object current in this.SelectedItems)
 			{
 				if (current is PodcastChannelInfo)
@@ -1790,7 +1788,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					PodcastChannelInfo podcastChannelInfo = current as PodcastChannelInfo;
 					foreach (PodcastPostItem podcastPostItem in podcastChannelInfo.ChannelItemCollection)
 					{
-						if ((podcastPostItem.Status == PodcastPostItemStatus.Downloaded || podcastPostItem.Status == PodcastPostItemStatus.New) && (!hasVELLAVANFeature[0] || (hasVELLAVANFeature[0] && hasVELLAVANFeature[1]) || (hasVELLAVANFeature[0] && !hasVELLAVANFeature[1] && podcastPostItem.Media.MediaType == MediaType.Video)))
+						if ((podcastPostItem.Status == PodcastPostItemStatus.Default || podcastPostItem.Status == PodcastPostItemStatus.New) && (!hasVELLAVANFeature[0] || (hasVELLAVANFeature[0] && hasVELLAVANFeature[1]) || (hasVELLAVANFeature[0] && !hasVELLAVANFeature[1] && podcastPostItem.Media.MediaType == MediaType.Video)))
 						{
 							hasTargetItem = true;
 							break;
@@ -1805,7 +1803,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				if (current is PodcastPostItem)
 				{
 					PodcastPostItem podcastPostItem2 = current as PodcastPostItem;
-					if ((podcastPostItem2.Status == PodcastPostItemStatus.Downloaded || podcastPostItem2.Status == PodcastPostItemStatus.New) && (!hasVELLAVANFeature[0] || (hasVELLAVANFeature[0] && hasVELLAVANFeature[1]) || (hasVELLAVANFeature[0] && !hasVELLAVANFeature[1] && podcastPostItem2.Media.MediaType == MediaType.Video)))
+					if ((podcastPostItem2.Status == PodcastPostItemStatus.Default || podcastPostItem2.Status == PodcastPostItemStatus.New) && (!hasVELLAVANFeature[0] || (hasVELLAVANFeature[0] && hasVELLAVANFeature[1]) || (hasVELLAVANFeature[0] && !hasVELLAVANFeature[1] && podcastPostItem2.Media.MediaType == MediaType.Video)))
 					{
 						hasTargetItem = true;
 						break;
@@ -2701,7 +2699,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			if (obj is PodcastChannelInfo)
 			{
 				PodcastChannelInfo podcastChannelInfo = obj as PodcastChannelInfo;
-				text = string.Format("{0}\\{1}", Plugin.PluginHost.EnvironVar.DefaultPodcastFolder, PodcastUtil.ConvertAvailableFileName(podcastChannelInfo.Title));
+				text = string.Format("{0}\\{1}", Podcast.Plugin.PluginHost.EnvironVar.DefaultPodcastFolder, PodcastUtil.ConvertAvailableFileName(podcastChannelInfo.Title));
 				if (!string.IsNullOrEmpty(text))
 				{
 					string arguments = " /select, \"" + text + "\"";
@@ -2745,11 +2743,11 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 						{
 							if (podcastChannelInfo2 != null)
 							{
-								text = string.Format("{0}\\{1}", Plugin.PluginHost.EnvironVar.DefaultPodcastFolder, podcastChannelInfo2.Title);
+								text = string.Format("{0}\\{1}", Podcast.Plugin.PluginHost.EnvironVar.DefaultPodcastFolder, podcastChannelInfo2.Title);
 							}
 							if (!Directory.Exists(text))
 							{
-								text = Plugin.PluginHost.EnvironVar.DefaultPodcastFolder;
+								text = Podcast.Plugin.PluginHost.EnvironVar.DefaultPodcastFolder;
 							}
 						}
 						if (!string.IsNullOrEmpty(text))
@@ -2808,7 +2806,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 						bool isExistTransferDeviceTargetItems = false;
 						if (PodcastUtil.IsUseableTransferDevice && this.SelectedItems != null)
 						{
-							bool[] hasVELLAVANFeature = PodcastUtil.HasVELLAVANFeature();
+							bool[] hasVELLAVANFeature = PodcastUtil.HasSKTFeature();
 							foreach (object current in this.SelectedItems)
 							{
 								PodcastChannelInfo podcastChannelInfo = current as PodcastChannelInfo;
@@ -2816,7 +2814,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 								{
 									foreach (PodcastPostItem podcastPostItem in podcastChannelInfo.ChannelItemCollection)
 									{
-										if ((podcastPostItem.Status == PodcastPostItemStatus.Downloaded || podcastPostItem.Status == PodcastPostItemStatus.New) && (!hasVELLAVANFeature[0] || (hasVELLAVANFeature[0] && hasVELLAVANFeature[1]) || (hasVELLAVANFeature[0] && !hasVELLAVANFeature[1] && podcastPostItem.Media.MediaType == MediaType.Video)))
+										if ((podcastPostItem.Status == PodcastPostItemStatus.Default || podcastPostItem.Status == PodcastPostItemStatus.New) && (!hasVELLAVANFeature[0] || (hasVELLAVANFeature[0] && hasVELLAVANFeature[1]) || (hasVELLAVANFeature[0] && !hasVELLAVANFeature[1] && podcastPostItem.Media.MediaType == MediaType.Video)))
 										{
 											isExistTransferDeviceTargetItems = true;
 											break;
@@ -2826,7 +2824,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 								else
 								{
 									PodcastPostItem podcastPostItem2 = current as PodcastPostItem;
-									if (podcastPostItem2 != null && (podcastPostItem2.Status == PodcastPostItemStatus.Downloaded || podcastPostItem2.Status == PodcastPostItemStatus.New) && (!hasVELLAVANFeature[0] || (hasVELLAVANFeature[0] && hasVELLAVANFeature[1]) || (hasVELLAVANFeature[0] && !hasVELLAVANFeature[1] && podcastPostItem2.Media.MediaType == MediaType.Video)))
+									if (podcastPostItem2 != null && (podcastPostItem2.Status == PodcastPostItemStatus.Default || podcastPostItem2.Status == PodcastPostItemStatus.New) && (!hasVELLAVANFeature[0] || (hasVELLAVANFeature[0] && hasVELLAVANFeature[1]) || (hasVELLAVANFeature[0] && !hasVELLAVANFeature[1] && podcastPostItem2.Media.MediaType == MediaType.Video)))
 									{
 										isExistTransferDeviceTargetItems = true;
 									}
@@ -2843,7 +2841,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			}
 			catch (Exception ex)
 			{
-				Plugin.EvvinorLogger.Log(ex.Message);
+				Podcast.Plugin.EvvinorLogger.Log(ex.Message);
 			}
 		}
 		internal void Copy()
@@ -2893,7 +2891,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					{
 						if (podcastPostItem.IsSelected || flag)
 						{
-							if (podcastPostItem.Status == PodcastPostItemStatus.Downloaded || podcastPostItem.Status == PodcastPostItemStatus.New)
+							if (podcastPostItem.Status == PodcastPostItemStatus.Default || podcastPostItem.Status == PodcastPostItemStatus.New)
 							{
 								if (!list.Contains(podcastPostItem))
 								{
@@ -2991,7 +2989,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				foreach (object current2 in this.SelectedItems)
 				{
 					PodcastPostItem podcastPostItem2 = current2 as PodcastPostItem;
-					if (podcastPostItem2 != null && (podcastPostItem2.Status == PodcastPostItemStatus.Downloaded || podcastPostItem2.Status == PodcastPostItemStatus.New))
+					if (podcastPostItem2 != null && (podcastPostItem2.Status == PodcastPostItemStatus.Default || podcastPostItem2.Status == PodcastPostItemStatus.New))
 					{
 						this.mainView.DisplayStatusbar.EpisodeSumValue++;
 						this.mainView.DisplayStatusbar.FileLengthSumValue += podcastPostItem2.Media.Length;
@@ -3002,7 +3000,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				{
 					foreach (PodcastPostItem current4 in current3.ChannelItemCollection)
 					{
-						if (current4.Status == PodcastPostItemStatus.Downloaded || current4.Status == PodcastPostItemStatus.New)
+						if (current4.Status == PodcastPostItemStatus.Default || current4.Status == PodcastPostItemStatus.New)
 						{
 							this.mainView.DisplayStatusbar.EpisodeSumValue++;
 							this.mainView.DisplayStatusbar.FileLengthSumValue += current4.Media.Length;
@@ -3015,9 +3013,9 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				{
 					channelCount = ((this.mainView.DisplayStatusbar.ChannelSumValue < 10) ? this.mainView.DisplayStatusbar.ChannelSumValue.ToString() : string.Format("{0:0,0}", this.mainView.DisplayStatusbar.ChannelSumValue));
 					this.EpisodeCount = new StringBuilder((this.mainView.DisplayStatusbar.EpisodeSumValue < 10) ? this.mainView.DisplayStatusbar.EpisodeSumValue.ToString() : string.Format("{0:0,0}", this.mainView.DisplayStatusbar.EpisodeSumValue));
-					this.Playtime = new StringBuilder(Plugin.PluginHost.MetadataManager.GetPlayLengthString((long)((int)this.mainView.DisplayStatusbar.PlayTimeSumValue.TotalSeconds)));
+					this.Playtime = new StringBuilder(Podcast.Plugin.PluginHost.MetadataManager.GetPlayLengthString((long)((int)this.mainView.DisplayStatusbar.PlayTimeSumValue.TotalSeconds)));
 					this.fileLength = new StringBuilder(string.Format("{0:0,0}", PodcastUtil.GetFileSize(this.mainView.DisplayStatusbar.FileLengthSumValue)));
-					Plugin.StatusBarMessage = string.Format(Res.MNU_PodcastCont, new object[]
+					Podcast.Plugin.StatusBarMessage = string.Format(Res.MNU_PodcastCont, new object[]
 					{
 						this.EpisodeCount.ToString(),
 						channelCount,
@@ -3027,9 +3025,9 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					return;
 				}
 				this.EpisodeCount = new StringBuilder((this.mainView.DisplayStatusbar.EpisodeSumValue < 10) ? this.mainView.DisplayStatusbar.EpisodeSumValue.ToString() : string.Format("{0:0,0}", this.mainView.DisplayStatusbar.EpisodeSumValue));
-				this.Playtime = new StringBuilder(Plugin.PluginHost.MetadataManager.GetPlayLengthString((long)((int)this.mainView.DisplayStatusbar.PlayTimeSumValue.TotalSeconds)));
+				this.Playtime = new StringBuilder(Podcast.Plugin.PluginHost.MetadataManager.GetPlayLengthString((long)((int)this.mainView.DisplayStatusbar.PlayTimeSumValue.TotalSeconds)));
 				this.fileLength = new StringBuilder(string.Format("{0:0,0}", PodcastUtil.GetFileSize(this.mainView.DisplayStatusbar.FileLengthSumValue)));
-				Plugin.StatusBarMessage = string.Format(Res.MSG_EpisodContentsInfo, this.EpisodeCount, this.Playtime, this.fileLength);
+				Podcast.Plugin.StatusBarMessage = string.Format(Res.MSG_EpisodContentsInfo, this.EpisodeCount, this.Playtime, this.fileLength);
 				return;
 			}
 			foreach (PodcastChannelInfo current5 in this.ui_lsvChannels.Items)
@@ -3038,16 +3036,16 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				this.mainView.DisplayStatusbar.PlayTimeSumValue += current5.TotalDuration;
 				foreach (PodcastPostItem podcastPostItem3 in current5.ChannelItemCollection)
 				{
-					if (podcastPostItem3.Status == PodcastPostItemStatus.Downloaded || podcastPostItem3.Status == PodcastPostItemStatus.New)
+					if (podcastPostItem3.Status == PodcastPostItemStatus.Default || podcastPostItem3.Status == PodcastPostItemStatus.New)
 					{
 						this.mainView.DisplayStatusbar.EpisodeSumValue++;
 					}
 				}
 			}
 			this.EpisodeCount = new StringBuilder((this.mainView.DisplayStatusbar.EpisodeSumValue < 10) ? this.mainView.DisplayStatusbar.EpisodeSumValue.ToString() : string.Format("{0:0,0}", this.mainView.DisplayStatusbar.EpisodeSumValue));
-			this.Playtime = new StringBuilder(Plugin.PluginHost.MetadataManager.GetPlayLengthString((long)((int)this.mainView.DisplayStatusbar.PlayTimeSumValue.TotalSeconds)));
+			this.Playtime = new StringBuilder(Podcast.Plugin.PluginHost.MetadataManager.GetPlayLengthString((long)((int)this.mainView.DisplayStatusbar.PlayTimeSumValue.TotalSeconds)));
 			this.fileLength = new StringBuilder(string.Format("{0:0,0}", PodcastUtil.GetFileSize(this.mainView.DisplayStatusbar.FileLengthSumValue)));
-			Plugin.StatusBarMessage = string.Format(Res.MSG_EpisodContentsInfo, this.EpisodeCount.ToString(), this.Playtime.ToString(), this.fileLength.ToString());
+			Podcast.Plugin.StatusBarMessage = string.Format(Res.MSG_EpisodContentsInfo, this.EpisodeCount.ToString(), this.Playtime.ToString(), this.fileLength.ToString());
 		}
 
 		private bool DoSubscript()
@@ -3211,7 +3209,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 							{
 								foreach (PodcastPostItem current in podcastChannelInfo.ChannelItemCollection)
 								{
-									if (current.Status == PodcastPostItemStatus.Downloaded || current.Status == PodcastPostItemStatus.New)
+									if (current.Status == PodcastPostItemStatus.Default || current.Status == PodcastPostItemStatus.New)
 									{
 										podcastPostItemToPlay = current;
 										break;
@@ -3229,7 +3227,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					{
 						foreach (PodcastPostItem current3 in podcastChannelInfo2.ChannelItemCollection)
 						{
-							if (current3.Status == PodcastPostItemStatus.Downloaded || current3.Status == PodcastPostItemStatus.New)
+							if (current3.Status == PodcastPostItemStatus.Default || current3.Status == PodcastPostItemStatus.New)
 							{
 								list.Add(current3);
 								if (podcastPostItemToPlay != null)
@@ -3272,7 +3270,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					{
 						foreach (PodcastPostItem current2 in podcastChannelInfo.ChannelItemCollection)
 						{
-							if (current2.Status == PodcastPostItemStatus.Downloaded || current2.Status == PodcastPostItemStatus.New)
+							if (current2.Status == PodcastPostItemStatus.Default || current2.Status == PodcastPostItemStatus.New)
 							{
 								result = current2;
 								break;
@@ -3328,7 +3326,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			List<PodcastPostItem> list3 = new List<PodcastPostItem>();
 			for (int i = 0; i < list.Count; i++)
 			{
-				if (list[i].Status == PodcastPostItemStatus.Downloaded || list[i].Status == PodcastPostItemStatus.New)
+				if (list[i].Status == PodcastPostItemStatus.Default || list[i].Status == PodcastPostItemStatus.New)
 				{
 					list3.Add(list[i]);
 				}
@@ -3385,7 +3383,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		{
 			List<string> list = new List<string>();
 			PodcastDragDropHelper.AvailableDragDropFromExplorer(dropInfo, ref list);
-			bool flag = Plugin.PluginHost.PodcastDB.AddItem(list);
+			bool flag = Podcast.Plugin.PluginHost.PodcastDB.AddItem(list);
 			if (flag)
 			{
 				ChannelListVM channelListVM = this.DataContext as ChannelListVM;

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using Evvinor.Plugin.Podcast.Data;
 using System.Text.RegularExpressions;
 
 namespace Evvinor.Plugin.Podcast

@@ -3,7 +3,6 @@ using Evvinor.UI.Dialogs;
 using System.Windows.Controls;
 using Evvinor.Locale;
 using System.Windows;
-using Evvinor.Common.Multimedia;
 using Evvinor.MVVM;
 using GongSolutions.Wpf.DragDrop;
 using Evvinor.Common.MainUI;

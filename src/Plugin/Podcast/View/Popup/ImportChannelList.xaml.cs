@@ -7,17 +7,13 @@ using System.Windows.Media.Animation;
 using System.Collections.ObjectModel;
 
 using Evvinor.MVVM;
-using Evvinor.UI.ViewModels;
 using Evvinor.UI.Dialogs;
 using Evvinor.UI.Util;
-using Evvinor.UI.Tools;
-using Evvinor.MVVM.UI;
 
 using Evvinor.Locale;
 using Evvinor.Locale.Resources;
 using Evvinor.Common.MainUI;
 
-using Evvinor.Platform.Host.Command;
 
 using Evvinor.Plugin.Podcast.Common;
 

@@ -6,8 +6,6 @@ using System.Windows.Media.Animation;
 using Evvinor.MVVM;
 using Evvinor.UI.Dialogs;
 using Evvinor.UI.Util;
-using Evvinor.UI.Tools;
-using Evvinor.MVVM.UI;
 
 using Evvinor.Plugin.Podcast.Common;
 

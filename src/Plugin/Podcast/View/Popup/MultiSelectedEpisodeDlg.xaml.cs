@@ -8,14 +8,11 @@ using System.Windows.Media.Animation;
 using Evvinor.MVVM;
 using Evvinor.UI.Dialogs;
 using Evvinor.UI.Util;
-using Evvinor.UI.Tools;
-using Evvinor.MVVM.UI;
 
 using Evvinor.Locale;
 using Evvinor.Locale.Resources;
 
 using Evvinor.Plugin.Podcast.Common;
-using Evvinor.Plugin.Podcast.Common.Model;
 using System.Linq;
 
 namespace Evvinor.Plugin.Podcast.View.Popup

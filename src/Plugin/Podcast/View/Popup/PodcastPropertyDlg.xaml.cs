@@ -5,11 +5,8 @@ using System.Windows.Media.Animation;
 using Evvinor.MVVM;
 using Evvinor.UI.Dialogs;
 using Evvinor.UI.Util;
-using Evvinor.UI.Tools;
-using Evvinor.MVVM.UI;
 
 using Evvinor.Plugin.Podcast.Common;
-using Evvinor.Plugin.Podcast.Common.Model;
 using Evvinor.Locale.Resources;
 
 namespace Evvinor.Plugin.Podcast.View.Popup

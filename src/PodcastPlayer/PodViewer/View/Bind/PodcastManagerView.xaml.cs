@@ -66,7 +66,7 @@ namespace Evvinor.Plugin.Podcast {
           result = true;
         }
 
-        var menuItem = Plugin.PluginHost.MainMenu.GetCategorySubMenu(Res.MNU_View, Res.MNU_ThumbnailView);
+        var menuItem = Podcast.Plugin.PluginHost.MainMenu.GetCategorySubMenu(Res.MNU_View, Res.MNU_ThumbnailView);
         if (menuItem != null) {
           menuItem.IsChecked = (result == false ? true : false);
         }
@@ -103,7 +103,7 @@ namespace Evvinor.Plugin.Podcast {
           result = true;
         }
 
-        var menuItem = Plugin.PluginHost.MainMenu.GetCategorySubMenu(Res.MNU_View, Res.MNU_ListView);
+        var menuItem = Podcast.Plugin.PluginHost.MainMenu.GetCategorySubMenu(Res.MNU_View, Res.MNU_ListView);
         if (menuItem != null) {
           menuItem.IsChecked = (result == false ? true : false);
         }
@@ -215,7 +215,7 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       catch (Exception ex) {
-        Plugin.EvvinorLogger.Log(ex.Message);
+        Podcast.Plugin.EvvinorLogger.Log(ex.Message);
       }
     }
 
@@ -318,7 +318,7 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       catch (Exception e) {
-        Plugin.EvvinorLogger.Log(e.Message);
+        Podcast.Plugin.EvvinorLogger.Log(e.Message);
       }
     }
 
@@ -426,7 +426,7 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       catch (Exception e) {
-        Plugin.EvvinorLogger.Log(e.Message);
+        Podcast.Plugin.EvvinorLogger.Log(e.Message);
       }
     }
 
@@ -529,7 +529,7 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       catch (Exception e) {
-        Plugin.EvvinorLogger.Log(e.Message);
+        Podcast.Plugin.EvvinorLogger.Log(e.Message);
       }
     }
 
@@ -644,7 +644,7 @@ namespace Evvinor.Plugin.Podcast {
                     var item = this.view3.ui_lsvPost.SelectedItem as PodcastPostItem;
                     if (item != null)
                     {
-                        if (item.Status == PodcastPostItemStatus.CompletedDownload ||
+                        if (item.Status == PodcastPostItemStatus.Default ||
                           item.Status == PodcastPostItemStatus.New)
                         {
                             result = true;
@@ -688,7 +688,7 @@ namespace Evvinor.Plugin.Podcast {
                                 var episode = selectedItem as PodcastPostItem;
                                 if (episode != null)
                                 {
-                                    if (episode.Status == PodcastPostItemStatus.CompletedDownload ||
+                                    if (episode.Status == PodcastPostItemStatus.Default ||
                             episode.Status == PodcastPostItemStatus.New)
                                     {
                                         result = true;
@@ -737,7 +737,7 @@ namespace Evvinor.Plugin.Podcast {
                             var episode = item as PodcastPostItem;
                             if (episode != null)
                             {
-                                if (episode.Status == PodcastPostItemStatus.CompletedDownload ||
+                                if (episode.Status == PodcastPostItemStatus.Default ||
                                     episode.Status == PodcastPostItemStatus.New)
                                 {
                                     result = true;
@@ -797,7 +797,7 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       catch (Exception e) {
-        Plugin.EvvinorLogger.Log(e.Message);
+        Podcast.Plugin.EvvinorLogger.Log(e.Message);
       }
     }
 
@@ -845,7 +845,7 @@ namespace Evvinor.Plugin.Podcast {
       this.Unloaded += this.PodcastManagerView_Unloaded;
       this.KeyDown += this.PodcastManagerView_KeyDown;
 
-      Plugin.PluginHost.Player.Played += Player_Played;
+      Podcast.Plugin.PluginHost.Player.Played += Player_Played;
     }
 
     protected override void OnInitialized(EventArgs e) {
@@ -856,11 +856,11 @@ namespace Evvinor.Plugin.Podcast {
       System.Windows.Application.Current.MainWindow.Closed -= this.MainWindow_Closed;
       System.Windows.Application.Current.MainWindow.Closed += this.MainWindow_Closed;
 
-      Plugin.PluginHost.DeviceCenter.OnDeviceConnected -= this.DeviceCenter_OnDeviceConnected;
-      Plugin.PluginHost.DeviceCenter.OnDeviceDisconnected -= this.DeviceCenter_OnDeviceDisconnected;
+      Podcast.Plugin.PluginHost.DeviceCenter.OnDeviceConnected -= this.DeviceCenter_OnDeviceConnected;
+      Podcast.Plugin.PluginHost.DeviceCenter.OnDeviceDisconnected -= this.DeviceCenter_OnDeviceDisconnected;
 
-      Plugin.PluginHost.DeviceCenter.OnDeviceConnected += this.DeviceCenter_OnDeviceConnected;
-      Plugin.PluginHost.DeviceCenter.OnDeviceDisconnected += this.DeviceCenter_OnDeviceDisconnected;
+      Podcast.Plugin.PluginHost.DeviceCenter.OnDeviceConnected += this.DeviceCenter_OnDeviceConnected;
+      Podcast.Plugin.PluginHost.DeviceCenter.OnDeviceDisconnected += this.DeviceCenter_OnDeviceDisconnected;
     }
 
     private void btnTransferDevice_Click(object sender, RoutedEventArgs e) {
@@ -892,7 +892,7 @@ namespace Evvinor.Plugin.Podcast {
           }
         }
         catch (Exception ex) {
-          Plugin.EvvinorLogger.Log(ex.Message);
+          Podcast.Plugin.EvvinorLogger.Log(ex.Message);
         }
       }
     }
@@ -909,7 +909,7 @@ namespace Evvinor.Plugin.Podcast {
                   continue;
                 }
                 foreach (PodcastPostItem episode in channel.ChannelItemCollection) {
-                  if (episode.Status == PodcastPostItemStatus.CompletedDownload ||
+                  if (episode.Status == PodcastPostItemStatus.Default ||
                         episode.Status == PodcastPostItemStatus.New) {
                     result = true;
                     break;
@@ -926,7 +926,7 @@ namespace Evvinor.Plugin.Podcast {
               else if (selectedItem is PodcastPostItem) {
                 var episode = selectedItem as PodcastPostItem;
                 if (episode != null) {
-                  if (episode.Status == PodcastPostItemStatus.CompletedDownload ||
+                  if (episode.Status == PodcastPostItemStatus.Default ||
                     episode.Status == PodcastPostItemStatus.New) {
                     result = true;
                     break;
@@ -942,7 +942,7 @@ namespace Evvinor.Plugin.Podcast {
           if (grdChannelContentsView.ui_lsvChannels.SelectedItems != null) {
             foreach (PodcastChannelInfo item in grdChannelContentsView.ui_lsvChannels.SelectedItems) {
               foreach (PodcastPostItem episode in item.ChannelItemCollection) {
-                if (episode.Status == PodcastPostItemStatus.CompletedDownload ||
+                if (episode.Status == PodcastPostItemStatus.Default ||
                     episode.Status == PodcastPostItemStatus.New) {
                   result = true;
                   break;
@@ -959,7 +959,7 @@ namespace Evvinor.Plugin.Podcast {
       else if (vm.CurrentPageType == PageType.Channel) {
         if (this.EpisodeView.ui_lsvPost.SelectedItems != null) {
           foreach (PodcastPostItem item in this.EpisodeView.ui_lsvPost.SelectedItems) {
-            if (item.Status == PodcastPostItemStatus.CompletedDownload ||
+            if (item.Status == PodcastPostItemStatus.Default ||
                   item.Status == PodcastPostItemStatus.New) {
               result = true;
               break;
@@ -983,7 +983,7 @@ namespace Evvinor.Plugin.Podcast {
                   continue;
                 }
                 foreach (PodcastPostItem episode in channel.ChannelItemCollection) {
-                  if (episode.Status == PodcastPostItemStatus.CompletedDownload ||
+                  if (episode.Status == PodcastPostItemStatus.Default ||
                         episode.Status == PodcastPostItemStatus.New) {
                     if (episode.Media.MediaType == MediaType.Video) {
                       value = false;
@@ -1002,7 +1002,7 @@ namespace Evvinor.Plugin.Podcast {
               else if (selectedItem is PodcastPostItem) {
                 var episode = selectedItem as PodcastPostItem;
                 if (episode != null) {
-                  if (episode.Status == PodcastPostItemStatus.CompletedDownload ||
+                  if (episode.Status == PodcastPostItemStatus.Default ||
                     episode.Status == PodcastPostItemStatus.New) {
                     if (episode.Media.MediaType == MediaType.Video) {
                       value = false;
@@ -1020,7 +1020,7 @@ namespace Evvinor.Plugin.Podcast {
           if (grdChannelContentsView.ui_lsvChannels.SelectedItems != null) {
             foreach (PodcastChannelInfo item in grdChannelContentsView.ui_lsvChannels.SelectedItems) {
               foreach (PodcastPostItem episode in item.ChannelItemCollection) {
-                if (episode.Status == PodcastPostItemStatus.CompletedDownload ||
+                if (episode.Status == PodcastPostItemStatus.Default ||
                     episode.Status == PodcastPostItemStatus.New) {
                   if (episode.Media.MediaType == MediaType.Video) {
                     value = false;
@@ -1039,7 +1039,7 @@ namespace Evvinor.Plugin.Podcast {
       else if (vm.CurrentPageType == PageType.Channel) {
         if (this.EpisodeView.ui_lsvPost.SelectedItems != null) {
           foreach (PodcastPostItem item in this.EpisodeView.ui_lsvPost.SelectedItems) {
-            if (item.Status == PodcastPostItemStatus.CompletedDownload ||
+            if (item.Status == PodcastPostItemStatus.Default ||
                   item.Status == PodcastPostItemStatus.New) {
               if (item.Media.MediaType == MediaType.Video) {
                 value = false;
@@ -1090,7 +1090,7 @@ namespace Evvinor.Plugin.Podcast {
       }
       catch (Exception e) {
         result = true;
-        Plugin.EvvinorLogger.Log(e.Message);
+        Podcast.Plugin.EvvinorLogger.Log(e.Message);
       }
 
       if (result) {
@@ -1152,7 +1152,7 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       catch (Exception ex) {
-        Plugin.EvvinorLogger.Log(ex.Message);
+        Podcast.Plugin.EvvinorLogger.Log(ex.Message);
       }
     }
 
@@ -1189,14 +1189,14 @@ namespace Evvinor.Plugin.Podcast {
 
     void PodcastManagerView_KeyDown(object sender, KeyEventArgs e) {
       if (e.Key == Key.M) {
-        if (Plugin.PluginHost.Player.IsMute) {
-          Plugin.PluginHost.Player.IsMute = false;
-          Plugin.PluginHost.Player.Volume = _volumtemp;
+        if (Podcast.Plugin.PluginHost.Player.IsMute) {
+          Podcast.Plugin.PluginHost.Player.IsMute = false;
+          Podcast.Plugin.PluginHost.Player.Volume = _volumtemp;
         }
         else {
-          _volumtemp = Plugin.PluginHost.Player.Volume;
-          Plugin.PluginHost.Player.IsMute = true;
-          Plugin.PluginHost.Player.Volume = 0;
+          _volumtemp = Podcast.Plugin.PluginHost.Player.Volume;
+          Podcast.Plugin.PluginHost.Player.IsMute = true;
+          Podcast.Plugin.PluginHost.Player.Volume = 0;
         }
       }
     }
@@ -1205,37 +1205,37 @@ namespace Evvinor.Plugin.Podcast {
       this.PodCastCommand.Execute(new SaveToDBArgs());
       this.PodCastCommand.Execute(new PodcastUnloadArgs());
 
-      Plugin.PluginHost.Player.PlayButtonClicked -= this.Podcast_Player_PlayButtonClicked;
-      Plugin.PluginHost.Player.Stopped -= this.Podcast_Player_Stopped;
+      Podcast.Plugin.PluginHost.Player.PlayButtonClicked -= this.Podcast_Player_PlayButtonClicked;
+      Podcast.Plugin.PluginHost.Player.Stopped -= this.Podcast_Player_Stopped;
 
     }
 
     private void PodcastManagerView_Loaded(object sender, RoutedEventArgs e) {
       if (vm != null) {
-        if (vm.CurrentPageType == PageType.None) {
+        if (vm.CurrentPageType == PageType.Empty) {
           vm.SetPage(PageType.AllChannel);
         }
 
-        vm.PluginName = Plugin.PluginName;
+        vm.PluginName = Podcast.Plugin.PluginName;
       }
 
       SettingRadioButtonChecked();
       CheckDevice();
 
-      Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_File, Res.MNU_OpneWindowsBrowser, OpenFileByWindowExplorerCommand);
-      Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_File, Res.MNU_FileInfo, ShowPropertyInfoCommand);
-      Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_Edit, Res.MNU_SelectAll, SelectAllCommand);
-      Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_Edit, Res.MNU_DeselectAll, UnselectAllCommand);
-      Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_Edit, Res.MNU_Delete, this.DeleteCommand);
-      Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_Edit, Res.MNU_Copy, CopyCommand);
-      Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_View, Res.MNU_ListView, ShowListViewCommand);
-      Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_View, Res.MNU_ThumbnailView, ShowThumbnailViewCommand);
+      Podcast.Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_File, Res.MNU_OpneWindowsBrowser, OpenFileByWindowExplorerCommand);
+      Podcast.Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_File, Res.MNU_FileInfo, ShowPropertyInfoCommand);
+      Podcast.Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_Edit, Res.MNU_SelectAll, SelectAllCommand);
+      Podcast.Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_Edit, Res.MNU_DeselectAll, UnselectAllCommand);
+      Podcast.Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_Edit, Res.MNU_Delete, this.DeleteCommand);
+      Podcast.Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_Edit, Res.MNU_Copy, CopyCommand);
+      Podcast.Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_View, Res.MNU_ListView, ShowListViewCommand);
+      Podcast.Plugin.PluginHost.MainMenu.SetMenuCommand(Res.MNU_View, Res.MNU_ThumbnailView, ShowThumbnailViewCommand);
 
-      Plugin.PluginHost.Player.PlayButtonClicked -= this.Podcast_Player_PlayButtonClicked;
-      Plugin.PluginHost.Player.PlayButtonClicked += this.Podcast_Player_PlayButtonClicked;
+      Podcast.Plugin.PluginHost.Player.PlayButtonClicked -= this.Podcast_Player_PlayButtonClicked;
+      Podcast.Plugin.PluginHost.Player.PlayButtonClicked += this.Podcast_Player_PlayButtonClicked;
 
-      Plugin.PluginHost.Player.Stopped -= this.Podcast_Player_Stopped;
-      Plugin.PluginHost.Player.Stopped += this.Podcast_Player_Stopped;
+      Podcast.Plugin.PluginHost.Player.Stopped -= this.Podcast_Player_Stopped;
+      Podcast.Plugin.PluginHost.Player.Stopped += this.Podcast_Player_Stopped;
     }
 
     private void MainWindow_Closed(object sender, EventArgs e) {
@@ -1245,14 +1245,14 @@ namespace Evvinor.Plugin.Podcast {
 
     private void Podcast_Player_Stopped(IMediaPlayControl obj) {
       var resetExecute = false;
-      if (Plugin.PluginHost.Player.PlayListProvider != null &&
-        Plugin.PluginHost.Player.PlayListProvider.GetType() != typeof(PodcastPlayListProvider)) {
+      if (Podcast.Plugin.PluginHost.Player.PlayListProvider != null &&
+        Podcast.Plugin.PluginHost.Player.PlayListProvider.GetType() != typeof(PodcastPlayListProvider)) {
         resetExecute = true;
       }
 
       if (resetExecute) {
-        Plugin.PluginHost.Player.PlayListProvider = null;
-        Plugin.PluginHost.Player.Source = null;
+        Podcast.Plugin.PluginHost.Player.PlayListProvider = null;
+        Podcast.Plugin.PluginHost.Player.Source = null;
       }
     }
 
@@ -1261,11 +1261,11 @@ namespace Evvinor.Plugin.Podcast {
     }
 
     private void Player_Played(IMediaPlayControl obj) {
-      if (Plugin.PluginHost == null || Plugin.PluginHost.Player == null || Plugin.PluginHost.Player.OwnerPlugin != Plugin) {
+      if (Podcast.Plugin.PluginHost == null || Podcast.Plugin.PluginHost.Player == null || Podcast.Plugin.PluginHost.Player.OwnerPlugin != Podcast.Plugin) {
         return;
       }
 
-      if (Plugin.PluginHost.Player.PlayListProvider == null) {
+      if (Podcast.Plugin.PluginHost.Player.PlayListProvider == null) {
         Play();
       }
     }
@@ -1444,7 +1444,7 @@ namespace Evvinor.Plugin.Podcast {
       var arg = new SearchArgs(this._searchText);
 
       this.PodCastCommand.Execute(arg);
-      if (arg.Result == EvvinorEventArgsResult.Success) {
+      if (arg.Result == CommandResult.Success) {
         var baseVM = this.DataContext as MainVM;
         if (baseVM == null) {
           return;
@@ -1585,7 +1585,7 @@ namespace Evvinor.Plugin.Podcast {
           var arg = new DeleteArgs(items);
           this.PodCastCommand.Execute(arg);
 
-          if (arg.Result == EvvinorEventArgsResult.Success)
+          if (arg.Result == CommandResult.Success)
           {
               if (vm.CurrentPageType == PageType.AllChannel &&
                   vm.ChannelList.CurrentListViewType == ListViewKind.List)

@@ -89,7 +89,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     provider.Current = 100;
                     provider.Complete();
                     this.DownloadingStatus = PodcastDownloadStatus.Success;
-                    Evvinor.Interface.Util.ICRMManager crm = Plugin.PluginHost.CRMManager;
+                    Evvinor.Interface.Util.ICRMManager crm = Podcast.Plugin.PluginHost.CRMManager;
                     crm.AddAction(Evvinor.Interface.Util.CRM_Category.Podcast, Evvinor.Interface.Util.PCPodcastAction.EDIT);
                 }
             }
@@ -108,7 +108,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 if (resultPopup == MessageBoxResult.Yes)
                 {
                     // Cancel Download
-                    foreach (PodcastDownloadInfo downloadInfo in DownloadFileCollection)
+                    foreach (PodcastDownloadInfo downloadInfo in DownloadFileCollection.ToList())
                     {
                         if (downloadInfo.DownloadStatus == PodcastDownloadStatus.Downloading)
                         {
@@ -227,7 +227,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         provider.IsShowAbortButton = false;
                         provider.Aborted += new Action<Interface.MainUI.ITaskProvider>(provider_Aborted);
                         provider.Completed += new Action<Interface.MainUI.ITaskProvider>(provider_Completed);
-                        Plugin.PluginHost.ProgressManager.RegisterTask(provider);
+                        Podcast.Plugin.PluginHost.ProgressManager.RegisterTask(provider);
                     }
 
                     _DownloadTotalLength += downloadInfo.PostInfo.Media.Length;
@@ -253,7 +253,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
         void provider_Completed(Interface.MainUI.ITaskProvider obj)
         {
             provider.Completed -= new Action<Interface.MainUI.ITaskProvider>(provider_Completed);
-            Plugin.PluginHost.ProgressManager.DeRegisterTask(provider);
+            Podcast.Plugin.PluginHost.ProgressManager.DeRegisterTask(provider);
             provider = null;
             _IsDownloading = false;
         }

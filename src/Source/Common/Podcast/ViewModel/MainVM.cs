@@ -14,7 +14,6 @@ using System.Windows.Controls;
 using GongSolutions.Wpf.DragDrop;
 
 using Evvinor.Plugin.Podcast.Common;
-using Evvinor.Plugin.Podcast.Generic;
 using Evvinor.Plugin.Podcast.Commands;
 using Evvinor.Plugin.Podcast.Model;
 using Evvinor.Plugin.Podcast.Converters;
@@ -26,7 +25,6 @@ using Evvinor.Plugin.ContentsManagerLib;
 
 using Evvinor.MVVM;
 using Evvinor.UI.Dialogs;
-using Evvinor.Common.Multimedia;
 using Evvinor.Interface.Framework;
 using Evvinor.Interface.Multimedia;
 using Evvinor.Interface.Multimedia.MediaPlay;
@@ -140,7 +138,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             {
                 if (Podcast.Plugin.PluginHost.Player.PlayListProvider.GetType().Equals(typeof(PodcastPlayListProvider)))
                 {
-                    bReturn = (Podcast.Plugin.PluginHost.Player.CurrentPlayState != PlayStates.Stop);
+                    bReturn = (Podcast.Plugin.PluginHost.Player.CurrentPlayState != PlayStates.Stopped);
                 }
             }
             return bReturn;
@@ -1809,7 +1807,16 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             ChannelInfoArgs data = e as ChannelInfoArgs;
 
             if (data != null)
-            { }
+            {
+                ChannelInfo dlg = new ChannelInfo();
+                dlg.DataContext = ChannelList;
+                dlg.PodCastChannelInfo = data.Target;
+                EvvinorPopupFrame.Show(Application.Current.MainWindow, dlg, PodcastConstFactory.CHANNELINFO, true);
+                if (dlg.DialogResult)
+                {
+                    PodcastDBHelper.UpdateChannel(data.Target);
+                }
+            }
         }
 
         #endregion
@@ -2343,7 +2350,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             {
                 if (Podcast.Plugin.PluginHost.Player.Source == this._PlayList[postItemIndex].Media.FilePath)
                 {
-                    if (Podcast.Plugin.PluginHost.Player.CurrentPlayState == PlayStates.Play)
+                    if (Podcast.Plugin.PluginHost.Player.CurrentPlayState == PlayStates.Playing)
                     {
                         Podcast.Plugin.PluginHost.Player.Pause();
                     }
@@ -2642,7 +2649,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 ChannelList.AddChannel(data.ChannelInfo);
 
                 ICRMManager crm = Podcast.Plugin.PluginHost.CRMManager;
-                crm.AddAction(CRM_Category.PodCast, PCPodcastAction.AddChannel, data.ChannelInfo.ChannelURL, true);
+                crm.AddAction(CRM_Category.Podcast, PCPodcastAction.AddChannel, data.ChannelInfo.ChannelURL, true);
             }
         }
 
@@ -2714,8 +2721,8 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 {
                     ChannelList.CurrentListViewStatus = data.Mode;
 
-                    ChannelList.CurrentGroupingType = data.Mode == ListViewKind.LIST_DATEVIEW ?
-                        GroupingKind.GROUP_DATE : GroupingKind.GROUP_CHANNEL;
+                    ChannelList.CurrentGroupingType = data.Mode == ListViewKind.List ?
+                        GroupingKind.Category : GroupingKind.Podcast;
 
                     ChannelInfo.CurrentGroupingType = ChannelList.CurrentGroupingType;
 

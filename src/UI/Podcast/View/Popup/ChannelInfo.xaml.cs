@@ -61,7 +61,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
             DependencyProperty.Register("GroupCollection", typeof(ObservableCollection<PodcastGroupInfo>), typeof(ChannelInfo), new PropertyMetadata(new ObservableCollection<PodcastGroupInfo>()));
 
         public static readonly DependencyProperty GroupNIDProperty =
-            DependencyProperty.Register("GroupNID", typeof(int), typeof(ChannelInfo), new PropertyMetadata(null));
+            DependencyProperty.Register("GroupNID", typeof(int), typeof(ChannelInfo), new PropertyMetadata(0));
 
 
         private PodcastChannelInfo _PodCastChannelInfo;
@@ -70,7 +70,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
         public ChannelInfo()
         {
             InitializeComponent();
-            this.SetBinding(ChannelInfo.PodCastCommandProperty, "PodCastCommand");
+            this.SetBinding(ChannelInfo.PodCastCommandProperty, "Command");
             this.SetBinding(ChannelInfo.GroupCollectionProperty, "GroupCollection");
             this.SetBinding(ChannelInfo.GroupNIDProperty, "GroupNID");
 

@@ -6,7 +6,6 @@ using System.Net;
 using System.IO;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using Evvinor.Interface.File;
 using System.ComponentModel;
 using Evvinor.Interface.Multimedia;
 using Evvinor.Interface.Multimedia.Metadata;
@@ -284,7 +283,7 @@ namespace Evvinor.Plugin.Podcast.Common
             PodcastDownloadInfo downloadInfo = _standbyPostQueue[0];
             string downloadUri = downloadInfo.PostInfo.Media.Url;
             string tmpPath = PodcastUtil.ConvertAvailableFileName(downloadInfo.PostInfo.ChannelTitle);
-            string downloadFolder = Evvinor.Plugin.Podcast.Plugin.PluginHost.EnvironVar.DefaultPodcastFolder + "\\" + tmpPath;
+            string downloadFolder = Podcast.Plugin.PluginHost.EnvironVar.DefaultPodcastFolder + "\\" + tmpPath;
              
             if (!Directory.Exists(downloadFolder))
             {
@@ -313,7 +312,7 @@ namespace Evvinor.Plugin.Podcast.Common
                 }
                 catch (Exception ex)
                 {
-                    Evvinor.Plugin.Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDownloadAgent] - GetExtension Exception : " + ex.Message);
+                    Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDownloadAgent] - GetExtension Exception : " + ex.Message);
                 }
             }
 
@@ -329,7 +328,7 @@ namespace Evvinor.Plugin.Podcast.Common
                 }
                 catch (Exception ex)
                 {
-                    Evvinor.Plugin.Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDownloadAgent] - GetExtension Exception : " + ex.Message);
+                    Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDownloadAgent] - GetExtension Exception : " + ex.Message);
                 }
             }
 

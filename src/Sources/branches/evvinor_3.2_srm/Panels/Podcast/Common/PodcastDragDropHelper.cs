@@ -1,6 +1,5 @@
 using Evvinor.Interface.Multimedia;
 using Evvinor.Interface.Util;
-using Evvinor.Plugin.Podcast.Plugin;
 using Evvinor.Plugin.Podcast.View;
 using System;
 using System.Collections;
@@ -346,8 +345,8 @@ namespace Evvinor.Plugin.Podcast.Common
 
             foreach (string item in paths)
             {
-                medType = PluginHost.FileFormatManager.RetrieveFileMediaType(item);
-                if ((medType & EMediaType.MEDIATYPE_PODCAST) == EMediaType.MEDIATYPE_PODCAST)
+                medType = Podcast.Plugin.PluginHost.FileFormatManager.RetrieveFileMediaType(item);
+                if ((medType & EMediaType.Podcast) == EMediaType.Podcast)
                 {
                     mInfo = new MusicInfo(item);
                     using (Evvinor.Common.Metadata.MP3FileInfo mp3finfo = new Evvinor.Common.Metadata.MP3FileInfo())

@@ -22,11 +22,9 @@ using Evvinor.Plugin.Podcast.Common;
 using Evvinor.Plugin.Podcast.Model;
 using Evvinor.Plugin.Podcast.View.Popup;
 using Evvinor.Plugin.Podcast.ViewModel;
-using Evvinor.Plugin.Podcast.XmlParser;
 using Evvinor.UI.Controls;
 using Evvinor.UI.Dialogs;
 using Evvinor.UI.Util;
-using Evvinor.Common.Multimedia;
 using Evvinor.Common.Util;
 using GongSolutions.Wpf.DragDrop;
 
@@ -269,13 +267,13 @@ namespace Evvinor.Plugin.Podcast.View.SubView
             bool isRexistTransferDeviceTarget = false;
             if (PodcastUtil.IsUseableTransferDevice == true && ui_lsvChannels.SelectedItems != null)
             {
-                bool[] has = PodcastUtil.HasVELLAVANFeature();
+                bool[] has = PodcastUtil.HasSKTFeature();
 
                 foreach(PodcastChannelInfo channel in ui_lsvChannels.SelectedItems)
                 {
                     foreach (PodcastPostItem item in channel.ChannelItemCollection)
                     {
-                        if (item.Status == PodcastPostItemStatus.Completed ||
+                        if (item.Status == PodcastPostItemStatus.Default ||
                             item.Status == PodcastPostItemStatus.New)
                         {
                             if (!(has[0] == true && has[1] == false && item.Media.MediaType != MediaType.Video))
@@ -413,7 +411,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 
                 SelectChannelArgs args = new SelectChannelArgs(channel);
                 PodCastCommand.Execute(args);
-                if (args.Result == EvvinorPluginResult.Success)
+                if (args.Result == CommandResult.Success)
                 {
                     SetPageArgs arg = new SetPageArgs(PageType.Channel);
                     arg.ListViewType = ListViewKind.List;
@@ -503,7 +501,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                 {
                     for (int i = 0; i < pInfo.ChannelItemCollection.Count(); i++)
                     {
-                        if (pInfo.ChannelItemCollection[i].Status == PodcastPostItemStatus.Completed || pInfo.ChannelItemCollection[i].Status == PodcastPostItemStatus.New)
+                        if (pInfo.ChannelItemCollection[i].Status == PodcastPostItemStatus.Default || pInfo.ChannelItemCollection[i].Status == PodcastPostItemStatus.New)
                         {
                             downloadedPostItemList.Add(pInfo.ChannelItemCollection[i]);
                         }
@@ -651,7 +649,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                             for (int j = 0; j < channel.ChannelItemCollection.Count( ); j++)
                             {
                                 PodcastPostItem postitem = channel.ChannelItemCollection[j];
-                                if (postitem.PlayStatus == PodcastPostItemPlayStatus.Playing)
+                                if (postitem.PlayStatus == PostPlayStatus.Play)
                                 {
                                     isPlay = true;
                                     break;
@@ -810,14 +808,14 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                             else if (item.Visibility == Visibility.Visible)
                             {
                                 bool isTransferable = false;
-                                bool[] has = PodcastUtil.HasVELLAVANFeature();
+                                bool[] has = PodcastUtil.HasSKTFeature();
 
                                 foreach (PodcastPostItem postitem in channel.ChannelItemCollection)
                                 {
-                                    if (postitem.Status == PodcastPostItemStatus.Completed ||
+                                    if (postitem.Status == PodcastPostItemStatus.Default ||
                                         postitem.Status == PodcastPostItemStatus.New)
                                     {
-                                        if (!(has[0] == true && has[1] == false && postitem.Media.MediaType == MediaType.Music))
+                                        if (!(has[0] == true && has[1] == false && postitem.Media.MediaType == MediaType.Audio))
                                         {
                                             isTransferable = true;
                                         }
@@ -1151,7 +1149,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                 {
                     foreach (PodcastPostItem item in selectedchannel.ChannelItemCollection)
                     {
-                        if (item.Status == PodcastPostItemStatus.Completed || item.Status == PodcastPostItemStatus.New)
+                        if (item.Status == PodcastPostItemStatus.Default || item.Status == PodcastPostItemStatus.New)
                         {
                             downloadedPostItemList.Add(item);
                         }
@@ -1182,7 +1180,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 
                     foreach (PodcastPostItem item in channelInfo.ChannelItemCollection)
                     {
-                        if (item.Status == PodcastPostItemStatus.Completed || item.Status == PodcastPostItemStatus.New)
+                        if (item.Status == PodcastPostItemStatus.Default || item.Status == PodcastPostItemStatus.New)
                         {
                             mainView.DisplayStatusbar.EpisodeSumValue += 1;
                         }
@@ -1205,7 +1203,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 
                     foreach (PodcastPostItem item in channelInfo.ChannelItemCollection)
                     {
-                        if (item.Status == PodcastPostItemStatus.Completed || item.Status == PodcastPostItemStatus.New)
+                        if (item.Status == PodcastPostItemStatus.Default || item.Status == PodcastPostItemStatus.New)
                         {
                             mainView.DisplayStatusbar.EpisodeSumValue += 1;
                         }
@@ -1393,7 +1391,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
             List<PodcastPostItem> downloadedPostItemList = new List<PodcastPostItem>();
             foreach (PodcastPostItem item in dragItemList)
             {
-                if (item.Status == PodcastPostItemStatus.Completed || item.Status == PodcastPostItemStatus.New)
+                if (item.Status == PodcastPostItemStatus.Default || item.Status == PodcastPostItemStatus.New)
                 {
                     downloadedPostItemList.Add(item);
                 }

@@ -1,0 +1,62 @@
+// Stand-in for the Evvinor host's main menu: a WPF Menu of categories whose items carry the commands plug-ins set.
+using System.Windows.Controls;
+using System.Windows.Input;
+using Evvinor.Interface.MainUI;
+
+namespace Evvinor.Host
+{
+    public class MainMenu : IMainMenu
+    {
+        public MainMenu()
+        {
+            Menu = new Menu();
+        }
+
+        public Menu Menu { get; private set; }
+
+        public void SetMenuCommand(string category, string item, ICommand command)
+        {
+            MenuItem categoryItem = Find(Menu.Items, category);
+            if (categoryItem == null)
+            {
+                categoryItem = new MenuItem { Header = category };
+                Menu.Items.Add(categoryItem);
+            }
+            MenuItem menuItem = Find(categoryItem.Items, item);
+            if (menuItem == null)
+            {
+                menuItem = new MenuItem { Header = item };
+                categoryItem.Items.Add(menuItem);
+            }
+            menuItem.Command = command;
+        }
+
+        public void UnSetMenuCommand(string category, string item)
+        {
+            MenuItem menuItem = GetCategorySubMenu(category, item);
+            if (menuItem != null)
+            {
+                menuItem.Command = null;
+            }
+        }
+
+        public MenuItem GetCategorySubMenu(string category, string item)
+        {
+            MenuItem categoryItem = Find(Menu.Items, category);
+            return categoryItem == null ? null : Find(categoryItem.Items, item);
+        }
+
+        private static MenuItem Find(ItemCollection items, string header)
+        {
+            foreach (object each in items)
+            {
+                MenuItem menuItem = each as MenuItem;
+                if (menuItem != null && Equals(menuItem.Header, header))
+                {
+                    return menuItem;
+                }
+            }
+            return null;
+        }
+    }
+}
