@@ -779,6 +779,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
         {
             GroupCollection.Clear();
             ChannelCollection.Clear();
+            LibraryAreaItemList.Clear();
             searchText = searchText.Replace(" ", "");
 
             string channelFilter = string.Empty;

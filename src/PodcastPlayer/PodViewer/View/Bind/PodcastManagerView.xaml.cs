@@ -1211,6 +1211,9 @@ namespace Evvinor.Plugin.Podcast {
     }
 
     private void PodcastManagerView_Loaded(object sender, RoutedEventArgs e) {
+      if (vm == null) {
+        vm = this.DataContext as MainVM;
+      }
       if (vm != null) {
         if (vm.CurrentPageType == PageType.Empty) {
           vm.SetPage(PageType.AllChannel);
