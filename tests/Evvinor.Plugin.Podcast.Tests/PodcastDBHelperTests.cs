@@ -9,7 +9,7 @@ namespace Evvinor.Plugin.Podcast.Tests
 {
     public class PodcastDBHelperTests
     {
-        private static PodcastChannelInfo NewChannel(string url, int groupNID)
+        internal static PodcastChannelInfo NewChannel(string url, int groupNID)
         {
             return new PodcastChannelInfo
             {
@@ -34,7 +34,7 @@ namespace Evvinor.Plugin.Podcast.Tests
             };
         }
 
-        private static PodcastPostItem NewPost(string guid, string url)
+        internal static PodcastPostItem NewPost(string guid, string url)
         {
             PodcastPostItem post = new PodcastPostItem
             {

@@ -762,6 +762,8 @@ namespace Evvinor.Plugin.Podcast.Common
             {
                 time = DateTime.Parse(humanReadableTimeString);
                 time = time.Subtract(TimeSpan.FromHours(GMTOffset));
+                if (humanReadableTimeString != RFCString) // the zone was cut off and applied above, so time is UTC
+                    time = time.ToLocalTime();
             }
             catch (Exception e)
             {
