@@ -8,7 +8,7 @@ namespace Evvinor.Plugin.Podcast.Commands
         public PastePodcastArgs(IList list)
             : base()
         {
-            this.CommandName = PodcastCommandName.CopyPodcast;
+            this.CommandName = PodcastCommandName.PastePodcast;
             this.PasteList = list;
         }
     }

@@ -2374,7 +2374,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 						if (dockPanel != null && dockPanel.Children.Count > 1)
 						{
 							TextBlock textBlock = dockPanel.Children[1] as TextBlock;
-							if (textBlock != null && textBlock.Text.Equals(Res.MNU_Title))
+							if (textBlock != null && textBlock.Text.Equals(Res.MNU_Title) && gridViewColumn.ActualWidth > 0)
 							{
 								gridViewColumn.Width = gridViewColumn.ActualWidth;
 							}

@@ -58,13 +58,13 @@ namespace Evvinor.Plugin.Podcast.View.Popup
         private void CheckEpisodeDataChanged()
         {
             IsDataChanged = false;  
-            if (!_oldItem.ChannelTitle.Equals(ui_txtPodcastTitle.Text)) 
+            if (!string.Equals(_oldItem.ChannelTitle, ui_txtPodcastTitle.Text)) 
             {
                 IsChannelTitleChanged = true;
                 IsDataChanged = true;
                 return;
             }
-            if (!_oldItem.Category.Equals(ui_txtCategory.Text))
+            if (!string.Equals(_oldItem.Category, ui_txtCategory.Text))
             {
                 IsCategoryChanged = true;
                 IsDataChanged = true;
@@ -75,7 +75,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                 IsDataChanged = true;
                 return;
             } 
-            if (!_oldItem.Author.Equals(ui_txtPulisher.Text))
+            if (!string.Equals(_oldItem.Author, ui_txtPulisher.Text))
             {
                 IsDataChanged = true;
                 return;
@@ -90,7 +90,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                 IsDataChanged = true;
                 return;
             } 
-            if (!_oldItem.Description.Equals(ui_txtInfo.Text))
+            if (!string.Equals(_oldItem.Description, ui_txtInfo.Text))
             {
                 IsDataChanged = true;
                 return;

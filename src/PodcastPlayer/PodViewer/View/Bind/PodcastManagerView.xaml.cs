@@ -1462,7 +1462,9 @@ namespace Evvinor.Plugin.Podcast {
             }
           }
 
-          baseVM.SelectChannel(selectedChannel);
+          if (selectedChannel != null) {
+            baseVM.SelectChannel(selectedChannel);
+          }
         }
         else if (baseVM.CurrentPageType == PageType.AllChannel) {
           if (baseVM.ChannelList.CurrentListViewStatus == ListViewKind.Thumbnail) {
@@ -1596,7 +1598,7 @@ namespace Evvinor.Plugin.Podcast {
                   if (this.view1.IsAllSelected)
                   {
                       this.view1.UnSelectedViewSetting();
-                      if (this.view1.ui_lsvChannels.Items.Count == 0)
+                      if (this.view1.ui_lsvChannels.Items.Count == 0 && this.view1.SidebarItem != null)
                       {
                           this.view1.SidebarItem.UpdateItemCount = 0;
                           if (this.view1.SidebarItem.IsUsedUpdateAnimation)
@@ -1615,7 +1617,7 @@ namespace Evvinor.Plugin.Podcast {
               this.MainListView.TreeListSubView.SelectedItems.Clear();
 
               this.ui_btnDelChannel.IsEnabled = false;
-              this.btnTransferDevice.IsEnabled = false;
+              vm.IsExistTransferDeviceTargetItems = false;
               SettingRadioButtonChecked();
           }
       }

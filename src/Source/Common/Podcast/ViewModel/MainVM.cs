@@ -1322,6 +1322,16 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                             DownloadPost(postItem);
                         }
                     }
+                    else if (target is PodcastChannelInfo)
+                    {
+                        foreach (PodcastPostItem postItem in ((PodcastChannelInfo)target).ChannelItemCollection)
+                        {
+                            if ((postItem.Media.FilePath == null) || (postItem.Media.FilePath.Length == 0))
+                            {
+                                DownloadPost(postItem);
+                            }
+                        }
+                    }
                 }
             }
         }
