@@ -1,6 +1,7 @@
 // The start: a short WPF program that does the Evvinor host's part of loading the podcast plug-in, and no more.
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using Evvinor.Host;
 using Evvinor.Plugin.Podcast;
 
@@ -20,9 +21,16 @@ namespace PodcastHost
             Window window = new Window { Title = "Evvinor - Podcast", Width = 1100, Height = 700 };
             app.MainWindow = window;
 
-            Podcast podcast = new Podcast(new PluginHost());
+            PluginHost host = new PluginHost();
+            Podcast podcast = new Podcast(host);
             podcast.LoadPlugin();
-            window.Content = podcast.MainView;
+
+            DockPanel panel = new DockPanel();
+            Menu menu = ((MainMenu)host.MainMenu).Menu;
+            DockPanel.SetDock(menu, Dock.Top);
+            panel.Children.Add(menu);
+            panel.Children.Add((UIElement)podcast.MainView);
+            window.Content = panel;
 
             window.Closing += (sender, e) => e.Cancel = !podcast.IsReadyToClose();
             window.Closed += (sender, e) => podcast.UnloadPlugin();

@@ -16,6 +16,17 @@ namespace Evvinor.Host
 
         public void SetMenuCommand(string category, string item, ICommand command)
         {
+            GetCategorySubMenu(category, item).Command = command;
+        }
+
+        public void UnSetMenuCommand(string category, string item)
+        {
+            GetCategorySubMenu(category, item).Command = null;
+        }
+
+        // The host's menu holds all its categories and items; one not shown yet is added when first asked for.
+        public MenuItem GetCategorySubMenu(string category, string item)
+        {
             MenuItem categoryItem = Find(Menu.Items, category);
             if (categoryItem == null)
             {
@@ -28,22 +39,7 @@ namespace Evvinor.Host
                 menuItem = new MenuItem { Header = item };
                 categoryItem.Items.Add(menuItem);
             }
-            menuItem.Command = command;
-        }
-
-        public void UnSetMenuCommand(string category, string item)
-        {
-            MenuItem menuItem = GetCategorySubMenu(category, item);
-            if (menuItem != null)
-            {
-                menuItem.Command = null;
-            }
-        }
-
-        public MenuItem GetCategorySubMenu(string category, string item)
-        {
-            MenuItem categoryItem = Find(Menu.Items, category);
-            return categoryItem == null ? null : Find(categoryItem.Items, item);
+            return menuItem;
         }
 
         private static MenuItem Find(ItemCollection items, string header)

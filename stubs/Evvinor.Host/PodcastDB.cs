@@ -126,7 +126,7 @@ namespace Evvinor.Host
 
             lock (sync)
             {
-                if (PostsTable.Rows.Find(guid) != null)
+                if (PostsTable.Rows.Find(guid) != null || MediasTable.Select("FilePath = '" + file.FullName.Replace("'", "''") + "'").Length > 0)
                 {
                     return false;
                 }
@@ -261,7 +261,7 @@ namespace Evvinor.Host
                 AddColumn(medias, name, typeof(string), null);
             }
             AddColumn(medias, "Length", typeof(long), 0L);
-            AddColumn(medias, "Duration", typeof(double), 0.0);
+            AddColumn(medias, "Duration", typeof(int), 0);
             AddColumn(medias, "DetailMediaType", typeof(string), EMediaType.NONE.ToString());
             AddColumn(medias, "DRMProperty", typeof(string), EMediaProperty.None.ToString());
             AddColumn(medias, "BitRate", typeof(int), 0);

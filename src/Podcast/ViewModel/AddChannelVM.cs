@@ -54,12 +54,14 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             if (url.Length == 0)
             {
                 PopupHelper.MessageBoxPopup(Res.MSG_PodcastAddChannel, Res.MNU_Notice, MessageBoxOption.OK);
+                EndServiceCall();
                 return;
             }
 
             if (_mainMethods.CheckChannelExist(url) != null)
             {
                 PopupHelper.MessageBoxPopup(Res.MSG_PodcastExistChannel, Res.MNU_Notice, MessageBoxOption.OK);
+                EndServiceCall();
                 return;
             }
 
@@ -91,10 +93,23 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             else if (task.IsSuccess == UpdateResult.NotPodcast)
             {
                 PopupHelper.MessageBoxPopup(Res.MSG_PodcastNotPodcastChannel, Res.MNU_Notice, MessageBoxOption.OK);
+                EndServiceCall();
             }
             else
             {
                 PopupHelper.MessageBoxPopup(Res.MSG_PodcastNetworkError, Res.MNU_Notice, MessageBoxOption.OK);
+                EndServiceCall();
+            }
+        }
+
+        // A podcast-service request that adds no channel ends here, so that no later update of another channel takes it up.
+        private static void EndServiceCall()
+        {
+            PodcastManagerView view = Podcast.Plugin.MainView as PodcastManagerView;
+            if (view != null)
+            {
+                view.ServiceCallPodcast = false;
+                view.ServiceEpisodeInfo = null;
             }
         }
     }

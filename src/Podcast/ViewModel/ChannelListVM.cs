@@ -318,7 +318,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     channelInfo.ChannelState = ChannelStatus.Normal;
                 }
                 
-                channelInfo.LastUpdateDate = DateTime.UtcNow;
+                channelInfo.LastUpdateDate = DateTime.Now;
                 channelInfo.SortOrder = Int32.MaxValue;
 
                 if (PodcastDBHelper.AddChannel(channelInfo))
@@ -560,7 +560,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         {
                             currLastUpdate = info.PublishDate;
 
-                            if (currLastUpdate > oldLastUpdate)
+                            if (currLastUpdate > oldLastUpdate && !_mainMethods.CheckPostExist(args.OldChannelInfo, info.Guid))
                             {
                                 PodcastDBHelper.AddPost(info, false);
                                 args.OldChannelInfo.ChannelItemCollection.Add(info);
@@ -568,7 +568,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         }
                     }
 
-                    args.OldChannelInfo.LastUpdateDate = DateTime.UtcNow;
+                    args.OldChannelInfo.LastUpdateDate = DateTime.Now;
                     PodcastDBHelper.UpdateChannel(args.OldChannelInfo);
                     args.OldChannelInfo.UpdateChannelState();
                     

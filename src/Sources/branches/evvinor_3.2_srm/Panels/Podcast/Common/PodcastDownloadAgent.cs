@@ -308,7 +308,7 @@ namespace Evvinor.Plugin.Podcast.Common
             {
                 try
                 {
-                    downloadFileExtension = Path.GetExtension(downloadUri);
+                    downloadFileExtension = Path.GetExtension(new Uri(downloadUri).AbsolutePath);
                 }
                 catch (Exception ex)
                 {
@@ -324,7 +324,7 @@ namespace Evvinor.Plugin.Podcast.Common
 
                 try
                 {
-                    downloadFileExtension = Path.GetExtension(responseUri);
+                    downloadFileExtension = Path.GetExtension(new Uri(responseUri).AbsolutePath);
                 }
                 catch (Exception ex)
                 {
