@@ -53,15 +53,13 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             string url = URL == null ? string.Empty : URL.Trim();
             if (url.Length == 0)
             {
-                PopupHelper.MessageBoxPopup(Res.MSG_PodcastAddChannel, Res.MNU_Notice, MessageBoxOption.OK);
-                EndServiceCall();
+                Refuse(Res.MSG_PodcastAddChannel);
                 return;
             }
 
             if (_mainMethods.CheckChannelExist(url) != null)
             {
-                PopupHelper.MessageBoxPopup(Res.MSG_PodcastExistChannel, Res.MNU_Notice, MessageBoxOption.OK);
-                EndServiceCall();
+                Refuse(Res.MSG_PodcastExistChannel);
                 return;
             }
 
@@ -92,19 +90,19 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             }
             else if (task.IsSuccess == UpdateResult.NotPodcast)
             {
-                PopupHelper.MessageBoxPopup(Res.MSG_PodcastNotPodcastChannel, Res.MNU_Notice, MessageBoxOption.OK);
-                EndServiceCall();
+                Refuse(Res.MSG_PodcastNotPodcastChannel);
             }
             else
             {
-                PopupHelper.MessageBoxPopup(Res.MSG_PodcastNetworkError, Res.MNU_Notice, MessageBoxOption.OK);
-                EndServiceCall();
+                Refuse(Res.MSG_PodcastNetworkError);
             }
         }
 
-        // A podcast-service request that adds no channel ends here, so that no later update of another channel takes it up.
-        private static void EndServiceCall()
+        // Tells why no channel is added. A podcast-service request ends here too, so that no later update
+        // of another channel takes it up.
+        private static void Refuse(string message)
         {
+            PopupHelper.MessageBoxPopup(message, Res.MNU_Notice, MessageBoxOption.OK);
             PodcastManagerView view = Podcast.Plugin.MainView as PodcastManagerView;
             if (view != null)
             {
