@@ -20,49 +20,21 @@ namespace Evvinor.Host
             Directory.CreateDirectory(driveFolder);
             device = new FolderDevice(Path.GetFullPath(driveFolder));
             helper = new FolderDeviceHelper(fileFormatManager);
-            IsConnected = true;
         }
 
-        public event Action<IDeviceHelper> OnDeviceConnected;
+        // The folder device stays connected, so neither event is ever raised.
+        public event Action<IDeviceHelper> OnDeviceConnected { add { } remove { } }
 
-        public event Action<IDeviceHelper> OnDeviceDisconnected;
-
-        public bool IsConnected { get; private set; }
+        public event Action<IDeviceHelper> OnDeviceDisconnected { add { } remove { } }
 
         public IList<IDeviceInfo> GetConnectedDeviceList()
         {
-            List<IDeviceInfo> devices = new List<IDeviceInfo>();
-            if (IsConnected)
-            {
-                devices.Add(device);
-            }
-            return devices;
+            return new List<IDeviceInfo> { device };
         }
 
         public IDeviceHelper GetDeviceHelper(IDeviceInfo deviceInfo)
         {
             return deviceInfo == device ? helper : null;
-        }
-
-        public void Connect()
-        {
-            if (IsConnected)
-            {
-                return;
-            }
-            Directory.CreateDirectory(device.Connection.Drive);
-            IsConnected = true;
-            OnDeviceConnected?.Invoke(helper);
-        }
-
-        public void Disconnect()
-        {
-            if (!IsConnected)
-            {
-                return;
-            }
-            IsConnected = false;
-            OnDeviceDisconnected?.Invoke(helper);
         }
     }
 }

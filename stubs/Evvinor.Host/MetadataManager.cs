@@ -39,7 +39,7 @@ namespace Evvinor.Host
             {
                 Duration = properties.Duration.TotalSeconds,
                 MediaType = hasVideo ? EMediaType.Video | EMediaType.DetailVideo : EMediaType.Music | EMediaType.DetailAudio,
-                BitRate = properties.AudioBitrate * 1000,
+                BitRate = hasVideo ? VideoBitRate(filePath, properties) : properties.AudioBitrate * 1000,
                 Codec = CodecName<TagLib.IVideoCodec>(properties),
                 AudioCodec = CodecName<TagLib.IAudioCodec>(properties)
             };
@@ -50,6 +50,18 @@ namespace Evvinor.Host
         {
             TimeSpan length = TimeSpan.FromSeconds(Math.Max(0, seconds));
             return string.Format("{0}:{1:00}:{2:00}", (long)length.TotalHours, length.Minutes, length.Seconds);
+        }
+
+        // TagLibSharp reads no video bit rate: the file's bits per second, less those of its audio.
+        private static int VideoBitRate(string filePath, TagLib.Properties properties)
+        {
+            double seconds = properties.Duration.TotalSeconds;
+            if (seconds <= 0)
+            {
+                return 0;
+            }
+            long bitsPerSecond = (long)(new System.IO.FileInfo(filePath).Length * 8 / seconds);
+            return (int)Math.Max(0, Math.Min(int.MaxValue, bitsPerSecond - properties.AudioBitrate * 1000L));
         }
 
         private static TagLib.Properties ReadProperties(string filePath)

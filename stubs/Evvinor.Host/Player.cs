@@ -1,4 +1,4 @@
-// Stand-in for the Evvinor host's shared player: plays nothing, but keeps what it would play and its state, and raises the player events.
+// Stand-in for the Evvinor host's shared player: plays nothing, but keeps what it would play and its state, and raises the events of its play, pause, stop, next and previous.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -29,13 +29,14 @@ namespace Evvinor.Host
 
         public event Action<IMediaPlayControl> Stopped;
 
-        public event Action<IMediaPlayControl> Ended;
+        // This player has no play button and plays nothing to its end, so neither event is ever raised.
+        public event Action<IMediaPlayControl> Ended { add { } remove { } }
 
         public event Action<IPlayListControl, string> NextItemPlayed;
 
         public event Action<IPlayListControl, string> PrevItemPlayed;
 
-        public event Action PlayButtonClicked;
+        public event Action PlayButtonClicked { add { } remove { } }
 
         public string Source
         {
@@ -153,23 +154,6 @@ namespace Evvinor.Host
         {
             CurrentPlayState = PlayStates.Stopped;
             DisplayMessageMain = string.Empty;
-        }
-
-        // What the host's play button does: it tells the owner of the player.
-        public void ClickPlayButton()
-        {
-            PlayButtonClicked?.Invoke();
-        }
-
-        // What the host does when the playing medium reaches its end.
-        public void EndOfMedia()
-        {
-            if (CurrentPlayState == PlayStates.Stopped)
-            {
-                return;
-            }
-            CurrentPlayState = PlayStates.Stopped;
-            Ended?.Invoke(this);
         }
     }
 }

@@ -8,15 +8,15 @@ namespace Evvinor.Host
     {
         private readonly Dictionary<string, PluginTreeItem> items = new Dictionary<string, PluginTreeItem>();
 
-        public PluginBase CurrentPlugin { get; private set; }
+        private PluginBase currentPlugin;
 
         public void GotoPlugin(PluginBase plugin)
         {
-            if (CurrentPlugin != null && CurrentPlugin != plugin)
+            if (currentPlugin != null && currentPlugin != plugin)
             {
-                CurrentPlugin.IsPluginTreeItemSelected = false;
+                currentPlugin.IsPluginTreeItemSelected = false;
             }
-            CurrentPlugin = plugin;
+            currentPlugin = plugin;
             if (plugin != null)
             {
                 plugin.IsPluginTreeItemSelected = true;
@@ -29,7 +29,7 @@ namespace Evvinor.Host
             PluginTreeItem item;
             if (!items.TryGetValue(key, out item))
             {
-                item = new PluginTreeItem(category, pluginTypeName);
+                item = new PluginTreeItem();
                 items.Add(key, item);
             }
             return item;
@@ -38,16 +38,6 @@ namespace Evvinor.Host
 
     public class PluginTreeItem : IPluginTreeItem
     {
-        public PluginTreeItem(PluginCategoryEnum category, string pluginTypeName)
-        {
-            Category = category;
-            PluginTypeName = pluginTypeName;
-        }
-
-        public PluginCategoryEnum Category { get; private set; }
-
-        public string PluginTypeName { get; private set; }
-
         public int UpdateItemCount { get; set; }
 
         public bool IsUsedUpdateAnimation { get; set; }

@@ -253,6 +253,14 @@ namespace Evvinor.Host
             AddColumn(posts, "Rating", typeof(int), 0);
             AddColumn(posts, "Status", typeof(string), "NotDownloaded");
             posts.PrimaryKey = new[] { posts.Columns["Guid"] };
+            // An episode without a guid is stored first and given its NID as guid after: until then its key is its NID.
+            posts.ColumnChanging += (sender, e) =>
+            {
+                if (e.Column.ColumnName == "Guid" && string.IsNullOrEmpty(e.ProposedValue as string))
+                {
+                    e.ProposedValue = e.Row["NID"].ToString();
+                }
+            };
 
             DataTable medias = AddTable(set, "Medias");
             AddColumn(medias, "PostNID", typeof(long), -1L);

@@ -8,17 +8,6 @@ namespace Evvinor.Host
     {
         private readonly List<ITaskProvider> tasks = new List<ITaskProvider>();
 
-        public IList<ITaskProvider> Tasks
-        {
-            get
-            {
-                lock (tasks)
-                {
-                    return tasks.ToArray();
-                }
-            }
-        }
-
         public void RegisterTask(ITaskProvider task)
         {
             lock (tasks)

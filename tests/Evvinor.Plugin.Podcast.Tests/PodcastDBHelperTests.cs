@@ -71,6 +71,9 @@ namespace Evvinor.Plugin.Podcast.Tests
             PodcastPostItem second = NewPost("ep-2", "http://example.org/ep2.mp3");
             Assert.True(PodcastDBHelper.AddPost(first, false));
             Assert.True(PodcastDBHelper.AddPost(second, false));
+            PodcastPostItem noGuid = NewPost(null, "http://example.org/ep3.mp3");
+            Assert.True(PodcastDBHelper.AddPost(noGuid, false));
+            Assert.Equal(noGuid.NID.ToString(), noGuid.Guid);
 
             // Read back the way the channel list loads them, from a host that reopens the saved file.
             PluginHost reopened = new PluginHost(System.IO.Path.Combine(folder, "PodcastDB.xml"));
@@ -96,6 +99,7 @@ namespace Evvinor.Plugin.Podcast.Tests
             Assert.Equal(channel.LastBuildDate, channelBack.LastBuildDate);
             Assert.Equal(channel.LastUpdateDate, channelBack.LastUpdateDate);
 
+            Assert.Equal("Episode ", reopened.PodcastDB.PostsTable.Rows.Find(noGuid.Guid)["Title"]);
             PodcastPostItem postBack = PodcastDBHelper.GetPostFromRow(reopened.PodcastDB.PostsTable.Rows.Find("ep-2"));
             Assert.Equal(second.NID, postBack.NID);
             Assert.Equal("Episode ep-2", postBack.Title);

@@ -1,15 +1,11 @@
-// Stand-in for the Evvinor contents manager's base view model: tells the podcast plug-in when contents were handed to it.
+// Stand-in for the Evvinor contents manager's base view model: its event telling the podcast plug-in that contents were handed to it.
 using System;
 
 namespace Evvinor.Plugin.ContentsManagerLib
 {
     public abstract class ContentsManagerBaseVM
     {
-        public static event Action CallPodcastCompleted;
-
-        protected static void OnCallPodcastCompleted()
-        {
-            CallPodcastCompleted?.Invoke();
-        }
+        // Raised by the host's contents manager, which the stand-in host has not: never raised here.
+        public static event Action CallPodcastCompleted { add { } remove { } }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for the Evvinor host's UI control library (Evvinor.UI): a row of a TreeListView, raising Click when the user presses it.
+// Stand-in for the Evvinor host's UI control library (Evvinor.UI): a row of a TreeListView, raising Click when the user presses it (or releases it, see OnMouseLeftButtonDown).
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Evvinor.Interface.MainUI;
 
 namespace Evvinor.UI.Controls
 {
@@ -10,6 +11,8 @@ namespace Evvinor.UI.Controls
         // Direct, so that a click on a child row does not reach the handlers of its parent rows.
         public static readonly RoutedEvent ClickEvent =
             EventManager.RegisterRoutedEvent("Click", RoutingStrategy.Direct, typeof(RoutedEventHandler), typeof(TreeListViewItem));
+
+        private bool _clickOnMouseUp;
 
         static TreeListViewItem()
         {
@@ -50,10 +53,26 @@ namespace Evvinor.UI.Controls
             }
         }
 
+        // A press on a row that is already selected, with no modifier key, clicks on release, so that a drag takes every selected row.
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             base.OnMouseLeftButtonDown(e);
-            RaiseClick();
+            ITreeViewItemVM item = DataContext as ITreeViewItemVM;
+            _clickOnMouseUp = item != null && item.IsSelected && Keyboard.Modifiers == ModifierKeys.None;
+            if (!_clickOnMouseUp)
+            {
+                RaiseClick();
+            }
+        }
+
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonUp(e);
+            if (_clickOnMouseUp)
+            {
+                _clickOnMouseUp = false;
+                RaiseClick();
+            }
         }
 
         private TreeListView FindTree()
