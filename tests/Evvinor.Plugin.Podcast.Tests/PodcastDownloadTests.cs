@@ -13,9 +13,13 @@ using Xunit;
 
 namespace Evvinor.Plugin.Podcast.Tests
 {
-    // The agent asks the main module for the metadata of a fetched file; this one knows none.
+    // The agent asks the main module for the metadata of a fetched file; this one knows none. It holds no channel list:
+    // it finds the channel it is given (Existing) and keeps the feed task it is handed.
     internal class TestMainModule : IMainModule
     {
+        public PodcastChannelInfo Existing;
+        public PodcastFeedTask FeedTask;
+
         public AudioMetadata GetAudioMetaData(string filePath) { return new AudioMetadata(); }
         public VideoMetadata GetVideoMetaData(string filePath) { return new VideoMetadata(); }
         public void SetPage(PageType page) { throw new NotSupportedException(); }
@@ -32,8 +36,8 @@ namespace Evvinor.Plugin.Podcast.Tests
         public void DeleteGroup(PodcastGroupInfo groupInfo, bool deleteDownloadedFile) { throw new NotSupportedException(); }
         public void MainCommand(PodcastCommandArgs e) { throw new NotSupportedException(); }
         public void DownloadPost(PodcastPostItem postItem) { throw new NotSupportedException(); }
-        public PodcastChannelInfo CheckChannelExist(string channelURL) { throw new NotSupportedException(); }
-        public void AsyncFeedRss(PodcastFeedTask feedTask) { throw new NotSupportedException(); }
+        public PodcastChannelInfo CheckChannelExist(string channelURL) { return Existing; }
+        public void AsyncFeedRss(PodcastFeedTask feedTask) { FeedTask = feedTask; }
         public void UpdateUnreadPostCount(string channelURL) { throw new NotSupportedException(); }
     }
 

@@ -14,6 +14,7 @@ using Evvinor.MVVM;
 using Evvinor.UI.Controls;
 using GongSolutions.Wpf.DragDrop;
 using Evvinor.Plugin.Podcast.ViewModel;
+using Evvinor.Plugin.Podcast.Commands;
 using Evvinor.Interface.Multimedia;
 
 namespace Evvinor.Plugin.Podcast
@@ -157,6 +158,17 @@ namespace Evvinor.Plugin.Podcast
             ChannelView channelView = null;
             if (view != null)
             {
+                MainVM vm = view.DataContext as MainVM;
+                if (vm != null)
+                {
+                    PreviewCloseArgs previewCloseArgs = new PreviewCloseArgs();
+                    vm.MainCommand(previewCloseArgs);
+                    if (previewCloseArgs.CancelClose)
+                    {
+                        return false;
+                    }
+                }
+
                 var mainViewverView = view.MainListView;
                 if (mainViewverView != null)
                 {

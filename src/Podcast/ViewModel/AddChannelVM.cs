@@ -57,7 +57,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 return;
             }
 
-            if (_mainMethods.CheckChannelExist(url) != null)
+            // An unsubscribed channel goes on to the feed: adding it subscribes it again (ChannelListVM.AddChannel).
+            PodcastChannelInfo existing = _mainMethods.CheckChannelExist(url);
+            if (existing != null && existing.SubscriptChannel)
             {
                 Refuse(Res.MSG_PodcastExistChannel);
                 return;

@@ -325,6 +325,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 {
                     foreach (PodcastPostItem item in channelInfo.ChannelItemCollection)
                     {
+                        item.ChannelNID = channelInfo.NID;
                         PodcastDBHelper.AddPost(item, false);
                     }
 
@@ -552,6 +553,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         {
                             if (!_mainMethods.CheckPostExist(args.OldChannelInfo, info.Guid))
                             {
+                                info.ChannelNID = args.OldChannelInfo.NID;
                                 PodcastDBHelper.AddPost(info, false);
                                 args.OldChannelInfo.ChannelItemCollection.Add(info);
                             }
@@ -562,6 +564,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
                             if (currLastUpdate > oldLastUpdate && !_mainMethods.CheckPostExist(args.OldChannelInfo, info.Guid))
                             {
+                                info.ChannelNID = args.OldChannelInfo.NID;
                                 PodcastDBHelper.AddPost(info, false);
                                 args.OldChannelInfo.ChannelItemCollection.Add(info);
                             }

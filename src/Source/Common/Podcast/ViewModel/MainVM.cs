@@ -2683,7 +2683,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 try
                 {
                     ////[U1SKR-73676] Podcast directry 추가시 클립보드에 카피된 피드 자동입력 Start
-                    if(Clipboard.ContainsText() == true && (Clipboard.GetText().ToLower().StartsWith("http:") == true || Clipboard.GetText().ToLower().StartsWith("https:") == true))
+                    if(Clipboard.ContainsText() == true && Clipboard.GetText().ToLower().StartsWith("http:") == true)
                     {
                         info = new PodcastChannelInfo();
                         info.ChannelURL = Clipboard.GetText();
