@@ -1,8 +1,11 @@
 // The start: a short WPF program that does the Evvinor host's part of loading the podcast plug-in, and no more.
+// Started with the path of a podcast-service message (an XML file), it hands that message to the plug-in once shown.
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Xml;
 using Evvinor.Host;
+using Evvinor.Locale.Resources;
 using Evvinor.Plugin.Podcast;
 
 namespace PodcastHost
@@ -10,7 +13,7 @@ namespace PodcastHost
     public static class Program
     {
         [STAThread]
-        public static void Main()
+        public static void Main(string[] args)
         {
             Application app = new Application();
             app.Resources.MergedDictionaries.Add(new ResourceDictionary
@@ -27,6 +30,8 @@ namespace PodcastHost
 
             DockPanel panel = new DockPanel();
             Menu menu = ((MainMenu)host.MainMenu).Menu;
+            // The host's sidebar cancel button.
+            ((MainMenu)host.MainMenu).GetCategorySubMenu(Res.MNU_File, Res.MNU_CnacelGetAll).Command = podcast.CancelClickCommand;
             DockPanel.SetDock(menu, Dock.Top);
             panel.Children.Add(menu);
             panel.Children.Add((UIElement)podcast.MainView);
@@ -34,6 +39,13 @@ namespace PodcastHost
 
             window.Closing += (sender, e) => e.Cancel = !podcast.IsReadyToClose();
             window.Closed += (sender, e) => podcast.UnloadPlugin();
+            if (args.Length > 0)
+            {
+                // The host's podcast service.
+                XmlDocument message = new XmlDocument();
+                message.Load(args[0]);
+                window.ContentRendered += (sender, e) => podcast.OnReceivePluginMessage(message);
+            }
 
             app.Run(window);
         }
