@@ -29,9 +29,10 @@ namespace PodcastHost
             podcast.LoadPlugin();
 
             DockPanel panel = new DockPanel();
-            Menu menu = ((MainMenu)host.MainMenu).Menu;
+            MainMenu mainMenu = (MainMenu)host.MainMenu;
+            Menu menu = mainMenu.Menu;
             // The host's sidebar cancel button.
-            ((MainMenu)host.MainMenu).GetCategorySubMenu(Res.MNU_File, Res.MNU_CnacelGetAll).Command = podcast.CancelClickCommand;
+            mainMenu.GetCategorySubMenu(Res.MNU_File, Res.MNU_CnacelGetAll).Command = podcast.CancelClickCommand;
             DockPanel.SetDock(menu, Dock.Top);
             panel.Children.Add(menu);
             panel.Children.Add((UIElement)podcast.MainView);
