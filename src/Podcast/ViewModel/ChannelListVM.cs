@@ -393,7 +393,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 DeletePost(item, deleteDownloadedFile);
             }
 
-            if (PodcastDBHelper.DeleteChannel(channelInfo.NID))
+            if (channelInfo.ChannelItemCollection.Count == 0 && PodcastDBHelper.DeleteChannel(channelInfo.NID))
             {
                 ChannelCollection.Remove(channelInfo);
                 if (_mainMethods.GetPage() == PageType.Channel)
@@ -651,7 +651,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             {
                 while (channelInfo.ChannelItemCollection.Count > maintainCount)
                 {
-                    DeletePost(channelInfo.ChannelItemCollection[channelInfo.ChannelItemCollection.Count - 1], false);
+                    PodcastPostItem oldestPost = channelInfo.ChannelItemCollection[channelInfo.ChannelItemCollection.Count - 1];
+                    DeletePost(oldestPost, false);
+                    channelInfo.ChannelItemCollection.Remove(oldestPost);
                 }
             }
 
