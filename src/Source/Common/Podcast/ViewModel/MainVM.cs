@@ -1114,7 +1114,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
                                 ChannelList.LibraryAreaItemList.Move(indexInLibraryAreaItemList, targetIndex);
 
-                                targetIndex = ChannelList.LibraryAreaItemList.IndexOf(groupInfo);
+                                targetIndex = ChannelList.LibraryAreaItemList.IndexOf(groupInfo) + 1;
                             }
                         }
                         else if (target is PodcastChannelInfo)
@@ -1157,7 +1157,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                                 ChannelList.LibraryAreaItemList.Insert(targetIndex, channelInfo);
                             }
 
-                            targetIndex = ChannelList.LibraryAreaItemList.IndexOf(channelInfo);
+                            targetIndex = ChannelList.LibraryAreaItemList.IndexOf(channelInfo) + 1;
 
                             channelInfo.GroupNID = -1;
 
@@ -1225,7 +1225,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                                     groupInfo.ChildChannelList.Insert(targetIndex, channelInfo);
                                 }
 
-                                targetIndex = groupInfo.ChildChannelList.IndexOf(channelInfo);
+                                targetIndex = groupInfo.ChildChannelList.IndexOf(channelInfo) + 1;
 
                                 channelInfo.GroupNID = groupInfo.NID;
 
@@ -2240,7 +2240,10 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         {
                             PodcastDownloadInfo downloadInfo = (PodcastDownloadInfo)target;
 
-                            if (downloadInfo.PostInfo != null)
+                            if ((downloadInfo.PostInfo != null) &&
+                                (downloadInfo.PostInfo.Media != null) &&
+                                (downloadInfo.PostInfo.Media.FilePath != null) &&
+                                (downloadInfo.PostInfo.Media.FilePath.Length > 0))
                             {
                                 targetItems.Add(downloadInfo.PostInfo);
                             }
@@ -2285,7 +2288,10 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                             {
                                 foreach (PodcastPostItem postItem in channelInfo.ChannelItemCollection)
                                 {
-                                    targetItems.Add(postItem);
+                                    if ((postItem.Media != null) && (postItem.Media.FilePath != null) && (postItem.Media.FilePath.Length > 0))
+                                    {
+                                        targetItems.Add(postItem);
+                                    }
                                 }
                             }
                         }
@@ -2346,6 +2352,8 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             {
                 return;
             }
+
+            postItemIndex = (postItemIndex >= 0 && postItemIndex < data.PostItems.Count) ? Math.Max(_PlayList.IndexOf(data.PostItems[postItemIndex]), 0) : 0;
 
             // 재생되있는 리스트와 새로 생성된 리스트가 같으면(처음 Podcast를 재생한 경우나 채널이 바뀌면 새로생성) true
             bool isSameList = ((PodcastUtil.ComparePlayList(this._PlayList, _PlayList)) &&
@@ -2697,6 +2705,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 catch (Exception error)
                 {
                     THNRLogger.Log(error.Message);
+                    data.AddChannelVM = ChannelList.CreateAddChannelVM(null, false);
                 }
             }            
         }
@@ -2814,9 +2823,13 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     }
                 }
             }
-            catch
+            catch (Exception error)
             {
-
+                THNRLogger.Log(error.Message);
+                if (provider != null)
+                {
+                    provider.Abort();
+                }
             }
         }
         #region Save Esisodes Infomation
