@@ -77,6 +77,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 DownloadCompletedPostCollection.Add(args.DownloadInfo.PostInfo);
                 _mainMethods.UpdateUnreadPostCount(args.DownloadInfo.PostInfo.ChannelURL);
                 args.DownloadInfo.ChangedCurrentDownloadPercent -= downloadInfo_ChangedCurrentDownloadPercent;
+                args.DownloadInfo.PostInfo.DownloadCanceled -= PostInfo_DownloadCanceled;
             }
 
             if (provider != null)
