@@ -58,8 +58,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             }
 
             // An unsubscribed channel goes on to the feed: adding it subscribes it again (ChannelListVM.AddChannel).
+            // So does the channel being modified, which finds itself under its own address.
             PodcastChannelInfo existing = _mainMethods.CheckChannelExist(url);
-            if (existing != null && existing.SubscriptChannel)
+            if (existing != null && existing.SubscriptChannel && existing != OldChannelInfo)
             {
                 Refuse(Res.MSG_PodcastExistChannel);
                 return;
