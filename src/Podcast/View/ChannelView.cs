@@ -243,8 +243,15 @@ namespace Evvinor.Plugin.Podcast.View
                 _mainView = null;
             }
 
-            _mainVM.MainViewChangedEvent -= mainVm_MainViewChangedEvent;
+            if (_mainVM != null)
+            {
+                _mainVM.MainViewChangedEvent -= mainVm_MainViewChangedEvent;
+            }
 
+            if (_thumbView != null)
+            {
+                ((System.Collections.Specialized.INotifyCollectionChanged)_thumbView.ui_lsvChannels.Items).CollectionChanged -= ChannelView_CollectionChanged;
+            }
 
 
             ui_lsvPost.SelectionChanged -= ui_lsvPost_SelectionChanged;
@@ -284,7 +291,7 @@ namespace Evvinor.Plugin.Podcast.View
                 _mainVM = _mainView.DataContext as MainVM;
             }
 
-            _thumbView = VisualTreeSearch.GetDescendantByType(_mainView.MainListView, typeof(ThumbnailSubView)) as ThumbnailSubView;
+            _thumbView = _mainView == null ? null : VisualTreeSearch.GetDescendantByType(_mainView.MainListView, typeof(ThumbnailSubView)) as ThumbnailSubView;
             if (_thumbView != null)
             {
                 ((System.Collections.Specialized.INotifyCollectionChanged)_thumbView.ui_lsvChannels.Items).CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(ChannelView_CollectionChanged);
@@ -514,7 +521,7 @@ namespace Evvinor.Plugin.Podcast.View
 
         public void UpdateDisplayStatusInfo()
         {
-            if (ui_lsvPost.Items.Count > 1)
+            if (_mainView != null && ui_lsvPost.Items.Count > 0)
             {
                 _mainView.DisplayStatusbar.Init();
                 IList targetList = ui_lsvPost.SelectedItems.Count > 0 ? ui_lsvPost.SelectedItems : ui_lsvPost.Items;
@@ -531,7 +538,7 @@ namespace Evvinor.Plugin.Podcast.View
 
                 string episodeNumber = _mainView.DisplayStatusbar.EpisodeSumValue < 10
                                             ? _mainView.DisplayStatusbar.EpisodeSumValue.ToString()
-                                            : string.Format("{0:0,0}", _mainView.DisplayStatusbar.EpisodeSumValue.ToString());
+                                            : string.Format("{0:0,0}", _mainView.DisplayStatusbar.EpisodeSumValue);
                 string time =
                     Podcast.Plugin.PluginHost.MetadataManager.GetPlayLengthString(
                         (int)_mainView.DisplayStatusbar.PlayTimeSumValue.TotalSeconds);
@@ -1150,7 +1157,7 @@ namespace Evvinor.Plugin.Podcast.View
 
                     // Column 넣는 순서를 Setting 에 저장함.             
                     columnList.Remove(selectedColumn);
-                    Settings.Default.EpisodeViewColumnHeaders.Insert(iClickedHederIndex, GetResourceName(selectedColumn.HeaderInfo));
+                    Settings.Default.EpisodeViewColumnHeaders.Insert(insertingIndex - 1, GetResourceName(selectedColumn.HeaderInfo));
                 }
             }
         }
