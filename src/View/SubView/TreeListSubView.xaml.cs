@@ -567,7 +567,10 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				ui_lsvChannels.SelectedItemRangeChanged -= ui_lsvChannels_SelectedItemRangeChanged;
 				ui_lsvChannels.ChangedSelectedItemRangeByMouse -= ui_lsvChannels_ChangedSelectedItemRangeByMouse;
 				ui_lsvChannels.ItemContainerGenerator.StatusChanged -= ItemContainerGenerator_StatusChanged;
-				_mainVM.SubViewChangedEvent -= mainVM_SubViewChangedEvent;
+				if (_mainVM != null)
+				{
+					_mainVM.SubViewChangedEvent -= mainVM_SubViewChangedEvent;
+				}
 			}
 			ChannelListVM channelListVM = DataContext as ChannelListVM;
 			if (channelListVM != null)
@@ -1967,6 +1970,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				else if (header.Equals(Res.MNU_DownloadPodcast) || header.Equals(Res.MNU_CancleGetAll))
 				{
 					IList list2 = new List<PodcastPostItem>();
+					IList cancelList = new List<PodcastPostItem>();
 					foreach (object current in this.SelectedItems)
 					{
 						PodcastPostItem podcastPostItem3 = current as PodcastPostItem;
@@ -1975,16 +1979,22 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 							if (podcastPostItem3.Status == PodcastPostItemStatus.NotDownloaded || podcastPostItem3.Status == PodcastPostItemStatus.New)
 							{
 								list2.Add(podcastPostItem3);
-								DownloadArgs downloadArgs = new DownloadArgs(list2);
-								this.PodCastCommand.Execute(downloadArgs);
 							}
 							else if (podcastPostItem3.Status == PodcastPostItemStatus.Downloading || podcastPostItem3.Status == PodcastPostItemStatus.DownloadStandby)
 							{
-								list2.Add(podcastPostItem3);
-								CancelDownloadArgs cancelDownloadArgs = new CancelDownloadArgs(list2);
-								this.PodCastCommand.Execute(cancelDownloadArgs);
+								cancelList.Add(podcastPostItem3);
 							}
 						}
+					}
+					if (list2.Count > 0)
+					{
+						DownloadArgs downloadArgs = new DownloadArgs(list2);
+						this.PodCastCommand.Execute(downloadArgs);
+					}
+					if (cancelList.Count > 0)
+					{
+						CancelDownloadArgs cancelDownloadArgs = new CancelDownloadArgs(cancelList);
+						this.PodCastCommand.Execute(cancelDownloadArgs);
 					}
 				}
 				else if (header.Equals(Res.MNU_AllDownload))
@@ -2101,8 +2111,9 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					this.Delete();
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Podcast.Plugin.EvvinorLogger.Log(ex.Message);
 			}
 		}
 
