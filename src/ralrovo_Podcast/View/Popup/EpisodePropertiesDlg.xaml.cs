@@ -121,9 +121,9 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                     item.Category = ui_txtCategory.Text;
                     int year;
                     int.TryParse(ui_txtPulishYear.Text.Trim(), out year);
-                    if (year != 0)
+                    if (year >= DateTime.MinValue.Year && year <= DateTime.MaxValue.Year)
                     {
-                        item.PublishDate = new DateTime(year, item.PublishDate.Month, item.PublishDate.Day, item.PublishDate.Hour, item.PublishDate.Minute, item.PublishDate.Second, item.PublishDate.Millisecond);
+                        item.PublishDate = item.PublishDate.AddYears(year - item.PublishDate.Year);
                     }
                     item.Description = ui_txtInfo.Text;
                     item.IsLastPlayedContinue = ui_chkLastPlayedContinue.IsChecked.Value;

@@ -354,7 +354,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                 {
                     string CalcURL = aa.ChannelURL;
                     CalcURL = CalcURL.Replace(" ", "");
-                    if (info.ChannelURL.ToUpper() == CalcURL.ToUpper())
+                    if (info.ChannelURL.Replace(" ", "").ToUpper() == CalcURL.ToUpper())
                     {
                         bDuplicated = true;
                         break;

@@ -581,7 +581,7 @@ namespace Evvinor.Plugin.Podcast {
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          result = this.view1.SelectedItems != null ? true : false;
+          result = this.view1.SelectedItems.Count > 0 ? true : false;
         }
         else {
           result = false;
@@ -1621,8 +1621,9 @@ namespace Evvinor.Plugin.Podcast {
               SettingRadioButtonChecked();
           }
       }
-      catch
+      catch (Exception ex)
       {
+          Podcast.Plugin.EvvinorLogger.Log(ex.Message);
       }
       if (this.view1.Visibility == Visibility.Visible)
       {
@@ -1715,7 +1716,7 @@ namespace Evvinor.Plugin.Podcast {
           }
 
           if (downloadList.Count > 0) {
-            var arg = new CancelDownloadArgs(channel.ChannelItemCollection.ToList());
+            var arg = new CancelDownloadArgs(downloadList);
             this.PodCastCommand.Execute(arg);
           }
         }

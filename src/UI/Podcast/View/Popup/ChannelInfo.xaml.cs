@@ -262,7 +262,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 
         void GroupCollection_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if(e.NewItems[0] is PodcastGroupInfo)
+            if(e.NewItems != null && e.NewItems[0] is PodcastGroupInfo)
             {
                 _groupList.Add(e.NewItems[0]);
                 ui_cbbGroup.SelectedIndex=_groupList.Count-1;
@@ -316,7 +316,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                 {
                     if (sortedItems[i].SortOrder < sortedItems[j].SortOrder)
                     {
-                        if (j == 0 || sortedItems[j - 1].SortOrder < sortedItems[i].SortOrder)
+                        if (j == 0 || sortedItems[j - 1].SortOrder <= sortedItems[i].SortOrder)
                         {
                             LibraryAreaItem tempItem = sortedItems[i];
                             sortedItems.Remove(tempItem);
