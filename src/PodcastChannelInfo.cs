@@ -221,10 +221,12 @@ namespace Evvinor.Plugin.Podcast
 				if (_channelItemCollection != null)
 				{
 					_channelItemCollection.CollectionChanged -= OnChannelItemCollectionChanged;
+					OnChannelItemCollectionChanged(_channelItemCollection, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, _channelItemCollection.ToList()));
 				}
 
 				_channelItemCollection = value;
 				_channelItemCollection.CollectionChanged += OnChannelItemCollectionChanged;
+				OnChannelItemCollectionChanged(_channelItemCollection, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, _channelItemCollection.ToList()));
 				NotifyPropertyChanged("ChannelItemCollection");
 			}
 		}
@@ -314,6 +316,11 @@ namespace Evvinor.Plugin.Podcast
 		#region Function
 		public void ApplyRatingOfAllPostItem(int rating)
 		{
+			if (ChannelItemCollection == null)
+			{
+				return;
+			}
+
 			foreach (var postItem in ChannelItemCollection)
 			{
 				postItem.Rating = rating;

@@ -109,7 +109,7 @@ namespace Evvinor.Plugin.Podcast
 				{
 					System.IO.FileInfo FileInfo = new System.IO.FileInfo(FilePath);
 
-					if (FileInfo.Attributes == System.IO.FileAttributes.ReadOnly)
+					if ((FileInfo.Attributes & System.IO.FileAttributes.ReadOnly) == System.IO.FileAttributes.ReadOnly)
 					{
 						bCheckAttribute = false;
 					}

@@ -98,16 +98,19 @@ namespace Evvinor.Plugin.Podcast.Common
 
 		public void AsyncFeedRss(PodcastFeedTask feedTask)
 		{
-			if (InUpdateProcess == false)
+			lock (this._standbyFeedTask)
 			{
-				InUpdateProcess = true;
-				Thread t = new Thread(new ParameterizedThreadStart(FeedRssThread));
-				t.IsBackground = true;
-				t.Start(feedTask);
-			}
-			else
-			{
-				this._standbyFeedTask.Add(feedTask);
+				if (InUpdateProcess == false)
+				{
+					InUpdateProcess = true;
+					Thread t = new Thread(new ParameterizedThreadStart(FeedRssThread));
+					t.IsBackground = true;
+					t.Start(feedTask);
+				}
+				else
+				{
+					this._standbyFeedTask.Add(feedTask);
+				}
 			}
 		}
 
@@ -122,7 +125,17 @@ namespace Evvinor.Plugin.Podcast.Common
 
 			this.FeedRssThreadCore(feedTask);
 
-			this.InUpdateProcess = false;
+			lock (this._standbyFeedTask)
+			{
+				this.InUpdateProcess = false;
+				// a task queued after the last look at the list is started here
+				if (this._standbyFeedTask.Count > 0)
+				{
+					feedTask = this._standbyFeedTask[0];
+					this._standbyFeedTask.Remove(feedTask);
+					this.AsyncFeedRss(feedTask);
+				}
+			}
 		}
 
 		public bool IsNetworkAvailable()
@@ -135,10 +148,17 @@ namespace Evvinor.Plugin.Podcast.Common
 		{
 			Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => { task.CallCompleted(); }));
 
-			if (this._standbyFeedTask.Count > 0)
+			PodcastFeedTask feedTask = null;
+			lock (this._standbyFeedTask)
 			{
-				PodcastFeedTask feedTask = this._standbyFeedTask[0];
-				this._standbyFeedTask.Remove(feedTask);
+				if (this._standbyFeedTask.Count > 0)
+				{
+					feedTask = this._standbyFeedTask[0];
+					this._standbyFeedTask.Remove(feedTask);
+				}
+			}
+			if (feedTask != null)
+			{
 				this.FeedRssThreadCore(feedTask);
 			}
 		}

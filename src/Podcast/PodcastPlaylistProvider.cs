@@ -58,6 +58,11 @@ namespace Evvinor.Plugin.Podcast
 					throw new ArgumentOutOfRangeException();
 				}
 
+				if (list[CurrentIndex].Media == null)
+				{
+					return null;
+				}
+
 				string currentPath = list[CurrentIndex].Media.FilePath;
 				bool isCompare = false;
 
@@ -66,7 +71,7 @@ namespace Evvinor.Plugin.Podcast
 					isCompare = false;
 					foreach (PodcastPostItem postItem in item.ChannelItemCollection)
 					{
-						if (postItem.Media.FilePath.Equals(currentPath))
+						if (postItem.Media != null && postItem.Media.FilePath == currentPath)
 						{
 							isCompare = true;
 							break;

@@ -87,5 +87,16 @@ namespace Evvinor.Plugin.Podcast.Tests
             Assert.Equal(ChannelStatus.InvalidRssError, broken.ChannelState);
             Assert.False(broken.IsExistUpdatePostItem);
         }
+
+        [Fact]
+        public void FreshChannelTakesItsRatingThenFollowsACollectionThatAlreadyHoldsEpisodes()
+        {
+            PodcastPostItem post = Post(PodcastPostItemStatus.NotDownloaded, 100);
+            PodcastChannelInfo channel = new PodcastChannelInfo { Rating = 4, SubscriptChannel = true };
+            channel.ChannelItemCollection = new ObservableCollection<PodcastPostItem> { post };
+
+            post.Status = PodcastPostItemStatus.Downloading;
+            Assert.Equal(ChannelStatus.Downloading, channel.ChannelState);
+        }
     }
 }

@@ -85,6 +85,19 @@ namespace Evvinor.Plugin.Podcast.Tests
         }
 
         [Fact]
+        public void ReadOnlyEpisodeFileIsReportedReadOnly()
+        {
+            string folder;
+            TestHost.Start(out folder);
+            // Under Mono a file keeps no Archive flag, but a dot name makes it Hidden: either is the second attribute.
+            string path = Path.Combine(folder, ".ep1.mp3");
+            File.WriteAllText(path, "");
+            File.SetAttributes(path, FileAttributes.ReadOnly | FileAttributes.Archive);
+            PodcastMediaInfo media = new PodcastMediaInfo { FilePath = path };
+            Assert.False(media.IsNotReadOnlyAttribute);
+        }
+
+        [Fact]
         public void MissingEpisodeEndsTheTaskWithAnError()
         {
             string folder;

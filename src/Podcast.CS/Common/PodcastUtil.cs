@@ -522,7 +522,7 @@ namespace Evvinor.Plugin.Podcast.Common
                         newMenuItem.Click -= clickEventHandler;
                         newMenuItem.Click += clickEventHandler;
                         newMenuItem.Header = subMenuItem.Header;
-                        newMenuItem.IsEnabled = IsUseableTransferDevice = subMenuItem.IsEnabled;
+                        newMenuItem.IsEnabled = IsUseableTransferDevice = subMenuItem.IsEnabled && mainMenuItemList[0].IsEnabled;
                         mi.Items.Add(newMenuItem);
                     }
                 }

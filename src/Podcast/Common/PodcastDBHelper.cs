@@ -487,8 +487,8 @@ namespace Evvinor.Plugin.Podcast.Common
             row["SamplingRate"] = mediaInfo.SamplingRate;
             row["AudioCodec"] = mediaInfo.AudioCodec;
             row["VideoCodec"] = mediaInfo.VideoCodec;
-            row["DownloadDate"] = mediaInfo.DownloadDate;
-            row["LastPlayDate"] = mediaInfo.LastPlayDate;
+            row["DownloadDate"] = PodcastUtil.GetGMTStringFromLocalDateTime(mediaInfo.DownloadDate);
+            row["LastPlayDate"] = PodcastUtil.GetGMTStringFromLocalDateTime(mediaInfo.LastPlayDate);
         }
 
         public static bool DeleteMediaInfo(long postNID)

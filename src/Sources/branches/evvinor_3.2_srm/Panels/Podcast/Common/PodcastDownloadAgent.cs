@@ -167,6 +167,7 @@ namespace Evvinor.Plugin.Podcast.Common
                 }
                 catch (Exception ex)
                 {
+                    _standbyDownloadTask.Add(downloadTask);
                     string path1 = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Quavilor";
                     File.AppendAllText(path1 + "\\Log_Exception.log"
                         , "\r\n" + DateTime.Now.ToString() + " :\r(Podcast:WebClient_DownloadFileAsyncCompleted)" + ex.Source + ex.Message + "\r\n", Encoding.Unicode);
