@@ -262,6 +262,7 @@ namespace Evvinor.Plugin.Podcast
 					}
 					break;
 				case NotifyCollectionChangedAction.Remove:
+				case NotifyCollectionChangedAction.Replace:
 					foreach (var targetItem in e.OldItems)
 					{
 						var podcastPost = targetItem as PodcastPostItem;
@@ -271,6 +272,8 @@ namespace Evvinor.Plugin.Podcast
 							podcastPost.Media.PropertyChanged -= OnPostItemPropertyChanged;
 						}
 					}
+					if (e.Action == NotifyCollectionChangedAction.Replace)
+						goto case NotifyCollectionChangedAction.Add;
 					break;
 				default:
 					break;
@@ -290,6 +293,7 @@ namespace Evvinor.Plugin.Podcast
 			if (e.PropertyName == "Status" || e.PropertyName == "SubscriptChannel" || e.PropertyName == "InUpdateProcess")
 			{
 				UpdateChannelState();
+				UpdateTotalFileLength();
 				return;
 			}
 

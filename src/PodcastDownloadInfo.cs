@@ -32,11 +32,11 @@ namespace Evvinor.Plugin.Podcast
 			get { return _currentDownloadPercent; }
 			set
 			{
+				_currentDownloadPercent = value;
 				if(ChangedCurrentDownloadPercent != null)
 				{
 					ChangedCurrentDownloadPercent(this, EventArgs.Empty);
 				}
-				_currentDownloadPercent = value;
 				NotifyPropertyChanged("CurrentDownloadPercent");
 			}
 		}
@@ -111,7 +111,7 @@ namespace Evvinor.Plugin.Podcast
 			}
 			catch
 			{
-				throw new Exception();
+				throw;
 			}
 			// Implement IDisposable pattern DownloadInfo 객체를 제거 할때,하면 해제할 것을 직접 구현한 것.
 		}

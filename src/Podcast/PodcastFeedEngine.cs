@@ -197,14 +197,16 @@ namespace Evvinor.Plugin.Podcast.Common
 					myRequest.Method = "GET";
 					myRequest.UserAgent = "QUAVILOR_EVVINOR";
 
-					HttpWebResponse myResponse = (HttpWebResponse)myRequest.GetResponse();
-					Stream myStream;
-					myStream = myResponse.GetResponseStream();
-					StreamReader myStreamReader;
-					Podcast.Plugin.PluginHost.EvvinorLogger.Log("WebRequest GetResponse");
-					myStream.ReadTimeout = timeout;
-					myStreamReader = new StreamReader(myStream, Encoding.UTF8);
-					rssXml = myStreamReader.ReadToEnd();
+					using (HttpWebResponse myResponse = (HttpWebResponse)myRequest.GetResponse())
+					{
+						Stream myStream;
+						myStream = myResponse.GetResponseStream();
+						StreamReader myStreamReader;
+						Podcast.Plugin.PluginHost.EvvinorLogger.Log("WebRequest GetResponse");
+						myStream.ReadTimeout = timeout;
+						myStreamReader = new StreamReader(myStream, Encoding.UTF8);
+						rssXml = myStreamReader.ReadToEnd();
+					}
 					Podcast.Plugin.PluginHost.EvvinorLogger.Log(string.Format("XML Stream Read"));
 				}
 				catch (WebException ex)

@@ -138,11 +138,14 @@ namespace Evvinor.Plugin.Podcast.Common
                 request.Timeout = 10000;
                 request.Method = "GET";
                 request.UserAgent = "QUAVILOR_EVVINOR";
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Stream s = response.GetResponseStream();
-                s.ReadTimeout = 10000;
-                StreamReader reader = new StreamReader(s, Encoding.UTF8);
-                string readedString = reader.ReadToEnd();
+                string readedString;
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                {
+                    Stream s = response.GetResponseStream();
+                    s.ReadTimeout = 10000;
+                    StreamReader reader = new StreamReader(s, Encoding.UTF8);
+                    readedString = reader.ReadToEnd();
+                }
 
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;

@@ -65,7 +65,7 @@ namespace Evvinor.Plugin.Podcast.Common
 		{
 			get
 			{
-				int retValue = 1;
+				int retValue = 0;
 
 				object registrySetting = Registry.GetValue(PodcastRoot, "PodcastTestMode", 0);
 				if (registrySetting != null)

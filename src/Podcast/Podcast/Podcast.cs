@@ -308,8 +308,9 @@ namespace Evvinor.Plugin.Podcast
                         }
                         flag = true;
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        Plugin.PluginHost.EvvinorLogger.Log("[Podcast] OnReceivePluginMessage - Exception : " + ex.Message);
                     }
                 }
                 return flag;

@@ -387,6 +387,9 @@ namespace Evvinor.Plugin.Podcast
 
         public void SetPlayerEvent(IPlayerControl player)
         {
+            ((IMediaPlayControl)player).Played -= Player_Played;
+            ((IMediaPlayControl)player).Paused -= Player_Paused;
+            ((IMediaPlayControl)player).Stopped -= Player_Stopped;
             ((IMediaPlayControl)player).Played += Player_Played;
             ((IMediaPlayControl)player).Paused += Player_Paused;
             ((IMediaPlayControl)player).Stopped += Player_Stopped;
