@@ -394,7 +394,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch
             {
-                throw new Exception();
+                throw;
             }
         }
         #endregion
