@@ -5,11 +5,11 @@ namespace Evvinor.Plugin.Podcast.Commands
 
     public class ChangedPositionArgs : PodcastCommandArgs
     {
-        public ChangedPositionArgs(IList targer,int oneDepthIndex, int twoDepthIndex)
+        public ChangedPositionArgs(IList target,int oneDepthIndex, int twoDepthIndex)
             : base()
         {
             this.CommandName = PodcastCommandName.ChangedPosition;
-            this.Target = targer;
+            this.Target = target;
             this.OneDepthIndex = oneDepthIndex;
             this.TwoDepthIndex = twoDepthIndex;
         }

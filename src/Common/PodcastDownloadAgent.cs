@@ -35,10 +35,10 @@ namespace Evvinor.Plugin.Podcast.Common
         //different with _standbyPostQueue and _downloadingPostQueue.
         private List<PodcastDownloadTask> _standbyDownloadTask = new List<PodcastDownloadTask>();
         private FileFormat _fileFormatManager = new FileFormat();
-        private IMainModule _mainMudule;
+        private IMainModule _mainModule;
         public PodcastDownloadAgent(IMainModule mainModule)
         {
-            this._mainMudule = mainModule;
+            this._mainModule = mainModule;
             _standbyPostQueue.CollectionChanged += OnStandbyPostQueueChanged;
             _downloadingPostQueue.CollectionChanged +=new NotifyCollectionChangedEventHandler(OnDownloadingPostQueueChanged);
             for (int i = 0; i < 2; i++)
@@ -85,7 +85,7 @@ namespace Evvinor.Plugin.Podcast.Common
                         {
                             try
                             {
-                                AudioMetadata metadata = _mainMudule.GetAudioMetaData(downloadTask.DownloadInfo.PostInfo.Media.FilePath);
+                                AudioMetadata metadata = _mainModule.GetAudioMetaData(downloadTask.DownloadInfo.PostInfo.Media.FilePath);
                                 downloadTask.DownloadInfo.PostInfo.Media.Duration = TimeSpan.FromSeconds(metadata.Duration);
                                 downloadTask.DownloadInfo.PostInfo.Media.DetailMediaTypeString = _fileFormatManager.GetMediaTypeString(downloadTask.DownloadInfo.PostInfo.Media.FilePath);
                                 downloadTask.DownloadInfo.PostInfo.Media.DRMProperty = metadata.DRMProperty;
@@ -102,7 +102,7 @@ namespace Evvinor.Plugin.Podcast.Common
                         {
                             try
                             {
-                                VideoMetadata metadata = _mainMudule.GetVideoMetaData(downloadTask.DownloadInfo.PostInfo.Media.FilePath);
+                                VideoMetadata metadata = _mainModule.GetVideoMetaData(downloadTask.DownloadInfo.PostInfo.Media.FilePath);
                                 downloadTask.DownloadInfo.PostInfo.Media.Duration = TimeSpan.FromSeconds(metadata.Duration);
                                 downloadTask.DownloadInfo.PostInfo.Media.DetailMediaTypeString = _fileFormatManager.GetMediaTypeString(downloadTask.DownloadInfo.PostInfo.Media.FilePath);
                                 downloadTask.DownloadInfo.PostInfo.Media.DetailMediaType = metadata.MediaType;

@@ -632,14 +632,14 @@ namespace Evvinor.Plugin.Podcast.Common
         public static DateTime GetLocalDateTimeFromRFCString(string RFCString)
         {
             DateTime time;
-            int zonePostion = RFCString.IndexOf(" +"); //zone (-0400, +0900, +0530, .....)
+            int zonePosition = RFCString.IndexOf(" +"); //zone (-0400, +0900, +0530, .....)
             double GMTOffset = 0;
             string humanReadableTimeString;
 
-            if (zonePostion > 0)
+            if (zonePosition > 0)
             {
-                humanReadableTimeString = RFCString.Remove(zonePostion);
-                string zoneTime = RFCString.Substring(zonePostion);
+                humanReadableTimeString = RFCString.Remove(zonePosition);
+                string zoneTime = RFCString.Substring(zonePosition);
                 int zone = PodcastUtil.IntParse(zoneTime);
                 GMTOffset = zone / 100 + (zone % 100) / 60.0;
             }
