@@ -109,7 +109,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
         }
 
-        public static void CheckPointIsInSelecteItems(FrameworkElement obj, IList selectedItems)
+        public static void CheckPointIsInSelectedItems(FrameworkElement obj, IList selectedItems)
         {
             if (selectedItems == null)
             {
@@ -268,7 +268,7 @@ namespace Evvinor.Plugin.Podcast.Common
                     bool carryFiles = CarryPodcastDataObject(dragInfo, selectedItems);
                     if (carryFiles)
                     {
-                        SetAdornerThumnail(dragInfo, selectedItems, thumbConverter);
+                        SetAdornerThumbnail(dragInfo, selectedItems, thumbConverter);
                         setDataObject(dragInfo.Data as DataObject);
                         dragInfo.Effects = DragDropEffects.Copy | DragDropEffects.Scroll;
                         return;
@@ -296,7 +296,7 @@ namespace Evvinor.Plugin.Podcast.Common
                     bool carryFiles = CarryPodcastDataObject(dragInfo, selectedItems, channelImageDic);
                     if (carryFiles)
                     {
-                        SetAdornerThumnail(dragInfo, selectedItems, thumbConverter);
+                        SetAdornerThumbnail(dragInfo, selectedItems, thumbConverter);
                         setDataObject(dragInfo.Data as DataObject);
                         dragInfo.Effects = DragDropEffects.Copy | DragDropEffects.Scroll;
                         return;
@@ -306,7 +306,7 @@ namespace Evvinor.Plugin.Podcast.Common
             dragInfo.Effects = DragDropEffects.None;
         }
 
-        public static void SetAdornerThumnail(DragDrop.DragInfo dragInfo, IList selectedItems, Converter<object, byte[]> converter)
+        public static void SetAdornerThumbnail(DragDrop.DragInfo dragInfo, IList selectedItems, Converter<object, byte[]> converter)
         {
             if (dragInfo.Data is DataObject)
             {

@@ -436,7 +436,7 @@ namespace Evvinor.Plugin.Podcast.View
             if (e.OriginalSource != null)
             {
                 PodcastDragDropHelper.CheckIsOnDraggableControl(e.OriginalSource as FrameworkElement);
-                PodcastDragDropHelper.CheckPointIsInSelecteItems(e.OriginalSource as FrameworkElement,
+                PodcastDragDropHelper.CheckPointIsInSelectedItems(e.OriginalSource as FrameworkElement,
                                                                  ui_lsvPost.SelectedItems);
             }
         }

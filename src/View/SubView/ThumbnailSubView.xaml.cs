@@ -248,7 +248,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
             if (e.OriginalSource != null)
             {
                 PodcastDragDropHelper.CheckIsOnDraggableControl(e.OriginalSource as FrameworkElement);
-                PodcastDragDropHelper.CheckPointIsInSelecteItems(e.OriginalSource as FrameworkElement, ui_lsvChannels.SelectedItems);
+                PodcastDragDropHelper.CheckPointIsInSelectedItems(e.OriginalSource as FrameworkElement, ui_lsvChannels.SelectedItems);
             }
         }
         #region Trans 

@@ -1091,7 +1091,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			if (e.OriginalSource != null)
 			{
 				PodcastDragDropHelper.CheckIsOnDraggableControl(e.OriginalSource as FrameworkElement);
-				PodcastDragDropHelper.CheckPointIsInSelecteItems(e.OriginalSource as FrameworkElement, list);
+				PodcastDragDropHelper.CheckPointIsInSelectedItems(e.OriginalSource as FrameworkElement, list);
 			}
 			TreeListViewItem treeListViewItem = VisualTreeSearch.FindParentControlOfType(e.OriginalSource, typeof(TreeListViewItem)) as TreeListViewItem;
 			if (treeListViewItem != null)
