@@ -952,7 +952,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
         public void OnUpdateAllChannelsCommand(PodcastCommandArgs e)
         {
-            UpdateAllChannelseArgs data = e as UpdateAllChannelseArgs;
+            UpdateAllChannelsArgs data = e as UpdateAllChannelsArgs;
 
             if (data != null)
             {

@@ -1,8 +1,8 @@
 namespace Evvinor.Plugin.Podcast.Commands
 {
-    public class UpdateAllChannelseArgs : PodcastCommandArgs
+    public class UpdateAllChannelsArgs : PodcastCommandArgs
     {
-        public UpdateAllChannelseArgs() : base()
+        public UpdateAllChannelsArgs() : base()
         {
             this.CommandName = PodcastCommandName.UpdateAllChannels;
         }
