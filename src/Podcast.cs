@@ -169,10 +169,10 @@ namespace Evvinor.Plugin.Podcast
                     }
                 }
 
-                var mainViewverView = view.MainListView;
-                if (mainViewverView != null)
+                var mainListView = view.MainListView;
+                if (mainListView != null)
                 {
-                    treeListSubView = mainViewverView.TreeListSubView;
+                    treeListSubView = mainListView.TreeListSubView;
                 }
                 channelView = view.EpisodeView;
 
@@ -288,9 +288,9 @@ namespace Evvinor.Plugin.Podcast
                                     XmlAttribute urlnode = node.Attributes["url"];
                                     String rssUrl = urlnode.Value;
                                     Clipboard.SetText(rssUrl);
-                                    var Info = new PodcastServiceEpisodeInfo(node);
+                                    var episodeInfo = new PodcastServiceEpisodeInfo(node);
 
-                                    view.AddPodcastFromService(Info);
+                                    view.AddPodcastFromService(episodeInfo);
                                 }
                             }
                             else if (issubscribe.Value.ToLower().Equals("true"))

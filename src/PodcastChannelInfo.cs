@@ -373,8 +373,8 @@ namespace Evvinor.Plugin.Podcast
 			IsDownloading = GetPostItemsDownloadingState();
 			UpdateNotDownloadCount();
 
-            bool enabled = (NotDownloadCount == ChannelItemCollection.Count);
-            if (enabled || ChannelItemCollection.Count <= 0)
+            bool noneDownloaded = (NotDownloadCount == ChannelItemCollection.Count);
+            if (noneDownloaded || ChannelItemCollection.Count <= 0)
             {
                 IsPlayEnabled = false;
             }

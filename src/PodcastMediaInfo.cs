@@ -107,9 +107,9 @@ namespace Evvinor.Plugin.Podcast
 
 				try
 				{
-					System.IO.FileInfo FileInfo = new System.IO.FileInfo(FilePath);
+					System.IO.FileInfo fileInfo = new System.IO.FileInfo(FilePath);
 
-					if ((FileInfo.Attributes & System.IO.FileAttributes.ReadOnly) == System.IO.FileAttributes.ReadOnly)
+					if ((fileInfo.Attributes & System.IO.FileAttributes.ReadOnly) == System.IO.FileAttributes.ReadOnly)
 					{
 						bCheckAttribute = false;
 					}

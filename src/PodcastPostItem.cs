@@ -431,22 +431,22 @@ namespace Evvinor.Plugin.Podcast
 
             try
             {
-                var draa = _DownloadCanceled != null ? _DownloadCanceled.GetInvocationList() : new Delegate[0];
+                var invocationList = _DownloadCanceled != null ? _DownloadCanceled.GetInvocationList() : new Delegate[0];
                 DownloadCancelHandler h;
-                if (draa.Length > 0)
+                if (invocationList.Length > 0)
                 {
-                    foreach (var dg in draa)
+                    foreach (var dg in invocationList)
                     {
                         h = (DownloadCancelHandler)dg;
                         _DownloadCanceled -= h;
                     }
                 }
 
-                draa = PropertyChanged != null ? PropertyChanged.GetInvocationList() : null;
+                invocationList = PropertyChanged != null ? PropertyChanged.GetInvocationList() : null;
                 PropertyChangedEventHandler d;
-                if (draa != null && draa.Length > 0)
+                if (invocationList != null && invocationList.Length > 0)
                 {
-                    foreach (var a in draa)
+                    foreach (var a in invocationList)
                     {
                         d = (PropertyChangedEventHandler)a;
                         PropertyChanged -= d;

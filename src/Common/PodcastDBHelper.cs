@@ -610,9 +610,9 @@ namespace Evvinor.Plugin.Podcast.Common
             }
         }
 
-        private static ChannelStatus ChannelStatusFromString(string postStatus)
+        private static ChannelStatus ChannelStatusFromString(string channelStatus)
         {            
-            switch(postStatus)
+            switch(channelStatus)
             {
                 case "Cancel":
                     return ChannelStatus.Cancel;                    

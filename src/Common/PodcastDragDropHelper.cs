@@ -340,7 +340,7 @@ namespace Evvinor.Plugin.Podcast.Common
             StringCollection paths = dataObject.GetFileDropList();
             EMediaType medType = EMediaType.NONE;
             MusicInfo mInfo;
-            bool dd;
+            bool hasFileInfo;
 
 
             foreach (string item in paths)
@@ -351,9 +351,9 @@ namespace Evvinor.Plugin.Podcast.Common
                     mInfo = new MusicInfo(item);
                     using (Evvinor.Common.Metadata.MP3FileInfo mp3finfo = new Evvinor.Common.Metadata.MP3FileInfo())
                     {
-                        dd = mp3finfo.GetFileInfo(ref mInfo);
+                        hasFileInfo = mp3finfo.GetFileInfo(ref mInfo);
                     }
-                    if (dd)
+                    if (hasFileInfo)
                         availFileList.Add(item);
                 }
             }
