@@ -387,12 +387,12 @@ namespace Evvinor.Plugin.Podcast
 
         public void SetPlayerEvent(IPlayerControl player)
         {
-            ((IMediaPlayControl)player).Played -= Player_Played;
-            ((IMediaPlayControl)player).Paused -= Player_Paused;
-            ((IMediaPlayControl)player).Stopped -= Player_Stopped;
-            ((IMediaPlayControl)player).Played += Player_Played;
-            ((IMediaPlayControl)player).Paused += Player_Paused;
-            ((IMediaPlayControl)player).Stopped += Player_Stopped;
+            player.Played -= Player_Played;
+            player.Paused -= Player_Paused;
+            player.Stopped -= Player_Stopped;
+            player.Played += Player_Played;
+            player.Paused += Player_Paused;
+            player.Stopped += Player_Stopped;
         }
 
 

@@ -774,7 +774,7 @@ namespace Evvinor.Plugin.Podcast.Common
 
         public static string GetGMTStringFromLocalDateTime(DateTime dateTime)
         {
-            return ((DateTime)dateTime.ToUniversalTime()).ToString("r");
+            return dateTime.ToUniversalTime().ToString("r");
         }
 
         public static string GetFileSize(long fileSize)
