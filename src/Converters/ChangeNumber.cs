@@ -9,7 +9,6 @@ namespace Evvinor.Plugin.Podcast.Converters
         public object Convert(object value, Type targetType, object parameter,
             System.Globalization.CultureInfo culture)
         {
-            string str = null;
             int num = (int)value;
             string topic = (string)parameter;
 
@@ -32,9 +31,7 @@ namespace Evvinor.Plugin.Podcast.Converters
                     topic = Res.MNU_PodcastNum_Multi;
                 }
             }
-            str = string.Format(topic, num.ToString());
-
-            return str;
+            return string.Format(topic, num.ToString());
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,
