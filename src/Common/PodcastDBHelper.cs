@@ -94,7 +94,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch (Exception e)
             {
-                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddGroup Failed"); ;
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddGroup Failed");
                 return false;
             }
 
@@ -193,7 +193,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch (Exception e)
             {
-                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddChannel Failed"); ;
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddChannel Failed");
                 return false;
             }
             return true;
@@ -350,7 +350,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch (Exception e)
             {
-                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddPost Failed"); ;
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddPost Failed");
                 return false;
             }
 
@@ -429,7 +429,7 @@ namespace Evvinor.Plugin.Podcast.Common
             }
             catch (Exception e)
             {
-                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddMedia Failed"); ;
+                Podcast.Plugin.PluginHost.EvvinorLogger.Log("[PodcastDBHelper] AddMedia Failed");
                 return false;
             }
             return true;
