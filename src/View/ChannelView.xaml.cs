@@ -80,7 +80,7 @@ namespace Evvinor.Plugin.Podcast.View
 
         private MainVM _mainVM;
         private ThumbnailSubView _thumbView;
-        private int iClickedHederIndex = 0;
+        private int iClickedHeaderIndex = 0;
 
         #region Contstructors
 
@@ -945,7 +945,7 @@ namespace Evvinor.Plugin.Podcast.View
 
         private void ListViewHeader_ContextMenu_Opened(object sender, RoutedEventArgs e)
         {
-            iClickedHederIndex = 0;
+            iClickedHeaderIndex = 0;
 
             GridView gridViewController = ui_lsvPost.View as GridView;
             ContextMenu header_ContextMenu = sender as ContextMenu;
@@ -975,7 +975,7 @@ namespace Evvinor.Plugin.Podcast.View
             }
 
             SortableGridViewColumn col = ((sender as ContextMenu).PlacementTarget as GridViewColumnHeader).Column as SortableGridViewColumn;
-            iClickedHederIndex = gridViewController.Columns.IndexOf(col);
+            iClickedHeaderIndex = gridViewController.Columns.IndexOf(col);
         }
 
         private void ListViewHeader_ContextMenu_Checked(object sender, RoutedEventArgs e)
@@ -1150,9 +1150,9 @@ namespace Evvinor.Plugin.Podcast.View
                 {
                     selectedColumn.Width = !double.IsNaN(selectedColumn.ActualWidth) && selectedColumn.ActualWidth > 0 ? selectedColumn.ActualWidth : 100;
 
-                    if(iClickedHederIndex < 0)
-                        iClickedHederIndex = 2;
-                    int insertingIndex = iClickedHederIndex > 1 ? iClickedHederIndex : 2;
+                    if(iClickedHeaderIndex < 0)
+                        iClickedHeaderIndex = 2;
+                    int insertingIndex = iClickedHeaderIndex > 1 ? iClickedHeaderIndex : 2;
                     dataGrid.Columns.Insert(insertingIndex, selectedColumn as GridViewColumn);
 
                     // Column 넣는 순서를 Setting 에 저장함.             

@@ -60,7 +60,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		private StringBuilder Playtime = new StringBuilder();
 		private StringBuilder fileLength = new StringBuilder();
 		private MainVM _mainVM;
-		private int iClickedHederIndex;
+		private int iClickedHeaderIndex;
 		public ICommand PodCastCommand
 		{
 			get
@@ -2214,7 +2214,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			GridViewColumnCollection columns = this.ui_lsvChannels.Columns;
 			string text = null;
 			ContextMenu contextMenu = sender as ContextMenu;
-			this.iClickedHederIndex = 0;
+			this.iClickedHeaderIndex = 0;
 			if (columns == null || contextMenu == null)
 			{
 				return;
@@ -2275,22 +2275,22 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 									{
 										if (string.IsNullOrEmpty(sortableGridViewColumn2.Header.ToString()) || string.IsNullOrEmpty(text))
 										{
-											this.iClickedHederIndex++;
+											this.iClickedHeaderIndex++;
 										}
 										else
 										{
 											if (sortableGridViewColumn.Header.ToString() == sortableGridViewColumn2.Header.ToString())
 											{
-												if (this.iClickedHederIndex < 1)
+												if (this.iClickedHeaderIndex < 1)
 												{
-													this.iClickedHederIndex--;
+													this.iClickedHeaderIndex--;
 													break;
 												}
 												break;
 											}
 											else
 											{
-												this.iClickedHederIndex++;
+												this.iClickedHeaderIndex++;
 											}
 										}
 									}
@@ -2502,15 +2502,15 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				{
 					gridViewColumn2.Width = 100.0;
 				}
-				if (this.iClickedHederIndex == -1)
+				if (this.iClickedHeaderIndex == -1)
 				{
-					columns.Insert(this.iClickedHederIndex + 3, gridViewColumn2);
-					Settings.Default.MainViewColumnHeaders.Insert(this.iClickedHederIndex + 2, this.GetResourceName(gridViewColumn2.Header.ToString()));
+					columns.Insert(this.iClickedHeaderIndex + 3, gridViewColumn2);
+					Settings.Default.MainViewColumnHeaders.Insert(this.iClickedHeaderIndex + 2, this.GetResourceName(gridViewColumn2.Header.ToString()));
 				}
 				else
 				{
-					columns.Insert(this.iClickedHederIndex + 1, gridViewColumn2);
-					Settings.Default.MainViewColumnHeaders.Insert(this.iClickedHederIndex, this.GetResourceName(gridViewColumn2.Header.ToString()));
+					columns.Insert(this.iClickedHeaderIndex + 1, gridViewColumn2);
+					Settings.Default.MainViewColumnHeaders.Insert(this.iClickedHeaderIndex, this.GetResourceName(gridViewColumn2.Header.ToString()));
 				}
 				this.columnList.Remove(gridViewColumn2);
 			}
