@@ -286,7 +286,7 @@ namespace Evvinor.Plugin.Podcast.View
                 _mainView.ui_btnDelChannel.IsEnabled = _mainView.ui_btnDownload.IsEnabled
                     = ui_lsvPost.SelectedItem != null;
 
-                CheckIsEnableOfTransferDeivceButton();
+                CheckIsEnableOfTransferDeviceButton();
 
                 _mainVM = _mainView.DataContext as MainVM;
             }
@@ -475,7 +475,7 @@ namespace Evvinor.Plugin.Podcast.View
                 _mainView.ui_btnDelChannel.IsEnabled = _mainView.ui_btnDownload.IsEnabled
                     = ui_lsvPost.SelectedItem != null;
 
-                CheckIsEnableOfTransferDeivceButton();
+                CheckIsEnableOfTransferDeviceButton();
             }
             #endregion
 
@@ -488,7 +488,7 @@ namespace Evvinor.Plugin.Podcast.View
             }
         }
 
-        private void CheckIsEnableOfTransferDeivceButton()
+        private void CheckIsEnableOfTransferDeviceButton()
         {
             MainVM mainVm = _mainView.DataContext as MainVM;
             if (mainVm != null)

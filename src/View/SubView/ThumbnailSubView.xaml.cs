@@ -178,7 +178,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                     mainView.ui_btnDownload.IsEnabled = false;
                 }
 
-                CheckIsEnableOfTransferDeivceButton();
+                CheckIsEnableOfTransferDeviceButton();
             }
 
             UpdateDisplayStatusInfo();
@@ -256,7 +256,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
         /// <summary>
         /// 장치로 보내기 버튼 상태 갱신
         /// </summary>
-        private void CheckIsEnableOfTransferDeivceButton()
+        private void CheckIsEnableOfTransferDeviceButton()
         {
             MainVM vm = mainView.DataContext as MainVM;
             if (vm == null)
@@ -314,7 +314,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                     mainView.ui_btnDownload.IsEnabled = false;
                 }
 
-                CheckIsEnableOfTransferDeivceButton();
+                CheckIsEnableOfTransferDeviceButton();
             }
 
 			try

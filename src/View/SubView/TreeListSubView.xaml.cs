@@ -411,7 +411,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			if (mainView != null)
 			{
 				mainView.ui_btnDelChannel.IsEnabled = (mainView.ui_btnDownload.IsEnabled = (ui_lsvChannels.HasItems && SelectedItems.Count > 0));
-				CheckIsEnableOfTransferDeivceButton();
+				CheckIsEnableOfTransferDeviceButton();
 			}
 			UpdateDisplayStatusInfo();
 			mainView.Update_btnTransferDevice();
@@ -633,7 +633,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					{
 						mainView.ui_tbSearch.Text = string.Empty;
 					}
-					CheckIsEnableOfTransferDeivceButton();
+					CheckIsEnableOfTransferDeviceButton();
 				}
 				if (Podcast.Plugin.PluginHost.Player.VideoScreenView != null)
 				{
@@ -1315,7 +1315,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				this.ui_lsvChannels.Focus();
 			}
 			this.mainView.Update_btnTransferDevice();
-			this.CheckIsEnableOfTransferDeivceButton();
+			this.CheckIsEnableOfTransferDeviceButton();
 		}
 		private void TreeListViewItem_CheckBox_Checked(object sender, RoutedEventArgs e)
 		{
@@ -2777,7 +2777,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			if (this.mainView != null)
 			{
 				this.mainView.ui_btnDelChannel.IsEnabled = (this.mainView.ui_btnDownload.IsEnabled = this.ui_lsvChannels.HasItems);
-				this.CheckIsEnableOfTransferDeivceButton();
+				this.CheckIsEnableOfTransferDeviceButton();
 			}
 		}
 		internal void UnSelectedViewSetting()
@@ -2801,7 +2801,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				}
 			}
 		}
-		private void CheckIsEnableOfTransferDeivceButton()
+		private void CheckIsEnableOfTransferDeviceButton()
 		{
 			try
 			{
@@ -2962,7 +2962,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				return;
 			}
 			this.mainView.ui_btnDelChannel.IsEnabled = true;
-			this.CheckIsEnableOfTransferDeivceButton();
+			this.CheckIsEnableOfTransferDeviceButton();
 			this.mainView.Update_btnTransferDevice();
 		}
 		private void UpdateDisplayStatusInfo()
