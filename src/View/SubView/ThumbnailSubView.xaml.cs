@@ -264,7 +264,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                 return;
             }
 
-            bool isRexistTransferDeviceTarget = false;
+            bool isExistTransferDeviceTarget = false;
             if (PodcastUtil.IsUseableTransferDevice == true && ui_lsvChannels.SelectedItems != null)
             {
                 bool[] has = PodcastUtil.HasSKTFeature();
@@ -278,13 +278,13 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                         {
                             if (!(has[0] == true && has[1] == false && item.Media.MediaType != MediaType.Video))
                             {
-                                isRexistTransferDeviceTarget = true;
+                                isExistTransferDeviceTarget = true;
                                 break;
                             }
                         }
                     }
 
-                    if (isRexistTransferDeviceTarget == true)
+                    if (isExistTransferDeviceTarget == true)
                     {
                         break;
                     }
@@ -292,7 +292,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
             }
             PodcastManagerView mainview = Podcast.Plugin.MainView as PodcastManagerView;
             mainview.Update_btnTransferDevice();
-            vm.IsExistTransferDeviceTargetItems = isRexistTransferDeviceTarget;
+            vm.IsExistTransferDeviceTargetItems = isExistTransferDeviceTarget;
         }
 
         #endregion
