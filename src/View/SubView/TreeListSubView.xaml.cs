@@ -38,7 +38,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		private IList<ITreeViewItemVM> _SelectedItems = new List<ITreeViewItemVM>();
 		private ITreeViewItemVM _DownedItem;
 		public bool isUseCheckBoxEvent = true;
-		private bool IsDraging;
+		private bool IsDragging;
 		private bool bfirst;
 		private PodcastManagerView mainView;
 		public IList<ITreeViewItemVM> SelectedItems
@@ -491,7 +491,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 
 		private void ui_lsvChannels_ChangedSelectedItemRangeByMouse(object arg1, object arg2)
 		{
-			IsDraging = false;
+			IsDragging = false;
 			ui_lsvChannels.Focus();
 			isUseCheckBoxEvent = false;
 			UnselectAll();
@@ -1100,13 +1100,13 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				if (this.SelectedItems.Contains(this._DownedItem))
 				{
 					this.ui_lsvChannels.ChangedSelectedItemRangeByMouse -= new Action<object, object>(this.ui_lsvChannels_ChangedSelectedItemRangeByMouse);
-					this.IsDraging = true;
+					this.IsDragging = true;
 					this.ui_lsvChannels.IsMouseSelectDragStop = true;
 					return;
 				}
 				this.ui_lsvChannels.ChangedSelectedItemRangeByMouse -= new Action<object, object>(this.ui_lsvChannels_ChangedSelectedItemRangeByMouse);
 				this.ui_lsvChannels.ChangedSelectedItemRangeByMouse += new Action<object, object>(this.ui_lsvChannels_ChangedSelectedItemRangeByMouse);
-				this.IsDraging = false;
+				this.IsDragging = false;
 				this.ui_lsvChannels.IsMouseSelectDragStop = false;
 				return;
 			}
@@ -1114,7 +1114,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			{
 				this.ui_lsvChannels.ChangedSelectedItemRangeByMouse -= new Action<object, object>(this.ui_lsvChannels_ChangedSelectedItemRangeByMouse);
 				this.ui_lsvChannels.ChangedSelectedItemRangeByMouse += new Action<object, object>(this.ui_lsvChannels_ChangedSelectedItemRangeByMouse);
-				this.IsDraging = false;
+				this.IsDragging = false;
 				this.ui_lsvChannels.IsMouseSelectDragStop = false;
 			}
 		}
@@ -3298,7 +3298,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		}
 		public void StartDrag(DragInfo dragInfo)
 		{
-			if (!this.IsDraging)
+			if (!this.IsDragging)
 			{
 				return;
 			}
