@@ -39,7 +39,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		private ITreeViewItemVM _DownedItem;
 		public bool isUseCheckBoxEvent = true;
 		private bool IsDragging;
-		private bool bfirst;
+		private bool isFirstItemSelected;
 		private PodcastManagerView mainView;
 		public IList<ITreeViewItemVM> SelectedItems
 		{
@@ -671,9 +671,9 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			if (ui_lsvChannels.ItemContainerGenerator.Status == GeneratorStatus.ContainersGenerated && SelectedItems.Count == 0 && ui_lsvChannels.Items.Count > 0)
 			{
 				TreeListViewItem treeListViewItem = ui_lsvChannels.ItemContainerGenerator.ContainerFromIndex(0) as TreeListViewItem;
-				if (treeListViewItem != null && !this.bfirst)
+				if (treeListViewItem != null && !this.isFirstItemSelected)
 				{
-					this.bfirst = true;
+					this.isFirstItemSelected = true;
 					ITreeViewItemVM treeViewItemVM = treeListViewItem.DataContext as ITreeViewItemVM;
 					Select(treeViewItemVM);
 				}
