@@ -805,17 +805,17 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			}
 			if (e.PropertyName == "InUpdateProcess")
 			{
-				bool flag = false;
-				bool flag2 = false;
+				bool isUpdating = false;
+				bool isDownloading = false;
 				foreach (PodcastChannelInfo podcastChannelInfo in ui_lsvChannels.Items)
 				{
 					if (podcastChannelInfo.InUpdateProcess)
 					{
-						flag = true;
+						isUpdating = true;
 						break;
 					}
 				}
-				if (flag || flag2)
+				if (isUpdating || isDownloading)
 				{
 					if (SidebarItem != null)
 					{
@@ -840,23 +840,23 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				}
 				if (SidebarItem != null)
 				{
-					SidebarItem.IsVisiblityOfCancelButton = flag2;
+					SidebarItem.IsVisiblityOfCancelButton = isDownloading;
 				}
 				return;
 			}
 			if (e.PropertyName == "IsDownloading")
 			{
-				bool flag = false;
-				bool flag2 = false;
+				bool isUpdating = false;
+				bool isDownloading = false;
 				foreach (PodcastChannelInfo podcastChannelInfo in ui_lsvChannels.Items)
 				{
 					if (podcastChannelInfo.IsDownloading)
 					{
-						flag2 = true;
+						isDownloading = true;
 						break;
 					}
 				}
-				if (flag || flag2)
+				if (isUpdating || isDownloading)
 				{
 					if (SidebarItem != null)
 					{
@@ -885,7 +885,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				}
 				if (SidebarItem != null)
 				{
-					SidebarItem.IsVisiblityOfCancelButton = flag2;
+					SidebarItem.IsVisiblityOfCancelButton = isDownloading;
 				}
 				return;
 			}
