@@ -3456,7 +3456,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			{
 				if (listSortDirection == ListSortDirection.Ascending)
 				{
-					gridViewColumnHeader.ContentTemplate = (base.FindResource("dtp_gvcHeadeRightArrowUp") as DataTemplate);
+					gridViewColumnHeader.ContentTemplate = (base.FindResource("dtp_gvcHeaderRightArrowUp") as DataTemplate);
 					return;
 				}
 				gridViewColumnHeader.ContentTemplate = (base.FindResource("dtp_gvcHeaderRightArrowDown") as DataTemplate);
