@@ -1528,7 +1528,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				if (menuItem == null)
 				{
 					string tag = separator.Tag.ToString();
-					if (tag == "postitemsSparator")
+					if (tag == "postitemsSeparator")
 					{
 						separator.Visibility = (menuType == 0 || menuType == 8) ? Visibility.Collapsed : Visibility.Visible;
 					}
@@ -1536,15 +1536,15 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 					{
 						separator.Visibility = Visibility.Visible;
 					}
-					if (tag == "TransferpostitemsSparator")
+					if (tag == "TransferpostitemsSeparator")
 					{
 						separator.Visibility = (menuType == 7 || menuType == 9 || menuType == 0) ? Visibility.Collapsed : Visibility.Visible;
 					}
-					if (tag == "SubscriptionSparator")
+					if (tag == "SubscriptionSeparator")
 					{
 						separator.Visibility = (menuType == 9 || menuType == 0) ? Visibility.Collapsed : Visibility.Visible;
 					}
-					if (tag == "ChanellSparator")
+					if (tag == "ChannelSeparator")
 					{
 						separator.Visibility = (menuType == 2 || menuType == 4 || menuType == 10 || menuType == 0 || menuType == 8) ? Visibility.Collapsed : Visibility.Visible;
 					}
