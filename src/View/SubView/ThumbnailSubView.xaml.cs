@@ -1238,12 +1238,12 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 
             if (type == GroupingKind.None )
             {
-                ui_lsvChannels.ItemsPanel = this.FindResource("ipt_Panel1") as ItemsPanelTemplate;
+                ui_lsvChannels.ItemsPanel = this.FindResource("ipt_NoGroupingPanel") as ItemsPanelTemplate;
             }
             else if (type == GroupingKind.Podcast)
             {
                 ui_lsvChannels.Items.SortDescriptions.Add(new SortDescription("Title", ListSortDirection.Ascending));
-                ui_lsvChannels.ItemsPanel = this.FindResource("ipt_Panel2") as ItemsPanelTemplate;
+                ui_lsvChannels.ItemsPanel = this.FindResource("ipt_PodcastGroupingPanel") as ItemsPanelTemplate;
             }
             else
             {
@@ -1251,7 +1251,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                 ui_lsvChannels.Items.SortDescriptions.Add(new SortDescription("Title", ListSortDirection.Ascending));
                 ui_lsvChannels.Items.GroupDescriptions.Add(new PropertyGroupDescription("Category"));
 
-                ui_lsvChannels.ItemsPanel = this.FindResource("ipt_Panel3") as ItemsPanelTemplate;
+                ui_lsvChannels.ItemsPanel = this.FindResource("ipt_CategoryGroupingPanel") as ItemsPanelTemplate;
 
                 GroupStyle grpStyle = this.FindResource("ThumbnailGroupStyle") as GroupStyle;
                 if (grpStyle != null)
