@@ -1432,8 +1432,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                     FileInfo file = new FileInfo(channel.LocalImagePath);
                     if (file.Exists)
                     {
-                        byte[] bytes = File.ReadAllBytes(file.FullName);
-                        return bytes;
+                        return File.ReadAllBytes(file.FullName);
                     }
                 }
                 return null;

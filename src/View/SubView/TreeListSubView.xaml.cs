@@ -3379,8 +3379,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				FileInfo fileInfo = new FileInfo(podcastChannelInfo.LocalImagePath);
 				if (fileInfo.Exists)
 				{
-					byte[] result = File.ReadAllBytes(fileInfo.FullName);
-					return result;
+					return File.ReadAllBytes(fileInfo.FullName);
 				}
 			}
 			return null;
@@ -3394,8 +3393,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 		{
 			List<string> list = new List<string>();
 			PodcastDragDropHelper.AvailableDragDropFromExplorer(dropInfo, ref list);
-			bool flag = Podcast.Plugin.PluginHost.PodcastDB.AddItem(list);
-			if (flag)
+			if (Podcast.Plugin.PluginHost.PodcastDB.AddItem(list))
 			{
 				ChannelListVM channelListVM = this.DataContext as ChannelListVM;
 				if (channelListVM != null)
