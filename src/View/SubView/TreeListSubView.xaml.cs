@@ -33,7 +33,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 {
 	public partial class TreeListSubView : UserControl, IDragSource, IDropTarget
 	{
-		public static readonly DependencyProperty PodCastCommandProperty = DependencyProperty.Register("PodCastCommand", typeof(ICommand), typeof(TreeListSubView), new PropertyMetadata((PropertyChangedCallback)null));
+		public static readonly DependencyProperty PodCastCommandProperty = DependencyProperty.Register("PodCastCommand", typeof(ICommand), typeof(TreeListSubView), new PropertyMetadata(null));
 		public static readonly DependencyProperty IsAllSelectedProperty = DependencyProperty.Register("IsAllSelected", typeof(bool), typeof(TreeListSubView), new PropertyMetadata(false));
 		private IList<ITreeViewItemVM> _SelectedItems = new List<ITreeViewItemVM>();
 		private ITreeViewItemVM _DownedItem;
