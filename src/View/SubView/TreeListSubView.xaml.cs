@@ -1960,7 +1960,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				{
 					if (header.Equals(Res.MNU_PodcastSubscription))
 					{
-						this.DoSubscript();
+						this.DoSubscription();
 					}
 					else
 					{
@@ -3059,7 +3059,7 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 			Podcast.Plugin.StatusBarMessage = string.Format(Res.MSG_EpisodContentsInfo, this.EpisodeCount.ToString(), this.Playtime.ToString(), this.fileLength.ToString());
 		}
 
-		private bool DoSubscript()
+		private bool DoSubscription()
 		{
 			bool result = true;
 			IList libraryAreaItemFromSelectedItems = this.GetLibraryAreaItemFromSelectedItems();
