@@ -228,7 +228,7 @@ namespace Evvinor.Plugin.Podcast.View
                 }
             }
 
-            SetMoveButtonEnalbed();
+            SetMoveButtonEnabled();
         }
 
         void ChannelView_Unloaded(object sender, RoutedEventArgs e)
@@ -319,10 +319,10 @@ namespace Evvinor.Plugin.Podcast.View
 
         void ChannelView_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            SetMoveButtonEnalbed();
+            SetMoveButtonEnabled();
         }
 
-        private void SetMoveButtonEnalbed()
+        private void SetMoveButtonEnabled()
         {
             ChannelInfoVM channelInfoVM = this.DataContext as ChannelInfoVM;
             if (_thumbView == null || channelInfoVM == null)
@@ -659,7 +659,7 @@ namespace Evvinor.Plugin.Podcast.View
                     return;
                 }
             }
-            else if (btn.Name.Equals(ui_btnPreviouse.Name))
+            else if (btn.Name.Equals(ui_btnPrevious.Name))
             {
                 ChannelInfoVM channelInfoVM = this.DataContext as ChannelInfoVM;
                 int index = _thumbView.ui_lsvChannels.Items.IndexOf(channelInfoVM.ChannelInfo);
@@ -2028,7 +2028,7 @@ namespace Evvinor.Plugin.Podcast.View
         {
             List<PodcastPostItem> originList = new List<PodcastPostItem>();
             //플레이 리스트가 시작되는 위치
-            int orginStartPlayIndex = 0;
+            int originStartPlayIndex = 0;
             bool bCheckCurrentIndex = false;
 
             if (ui_lsvPost.Items.Count < 1)
@@ -2052,7 +2052,7 @@ namespace Evvinor.Plugin.Podcast.View
             {
                 originList = GetSortedPlayList();
 
-                orginStartPlayIndex = 0;
+                originStartPlayIndex = 0;
             }
             else
             {
@@ -2078,25 +2078,25 @@ namespace Evvinor.Plugin.Podcast.View
 
                         if (!bCheckCurrentIndex)
                         {
-                            orginStartPlayIndex += 1;
+                            originStartPlayIndex += 1;
                         }
                     }
 
                 }
             }
 
-            if (orginStartPlayIndex < 0)
+            if (originStartPlayIndex < 0)
             {
-                orginStartPlayIndex = 0;
+                originStartPlayIndex = 0;
             }
-            if (orginStartPlayIndex >= originList.Count)
+            if (originStartPlayIndex >= originList.Count)
             {
-                orginStartPlayIndex = originList.Count - 1;
+                originStartPlayIndex = originList.Count - 1;
             }
 
             if (originList.Count > 0)
             {
-                PlayPostItemArgs args = new PlayPostItemArgs(originList, orginStartPlayIndex);
+                PlayPostItemArgs args = new PlayPostItemArgs(originList, originStartPlayIndex);
                 this.PodCastCommand.Execute(args);
             }
         }
