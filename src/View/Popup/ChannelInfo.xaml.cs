@@ -76,7 +76,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 
             this.Loaded += new RoutedEventHandler(OnLoaded);
             this.Unloaded += new RoutedEventHandler(OnUnloaded);
-            ui_btnConrifm.Click +=new RoutedEventHandler(OnConrifmClick);
+            ui_btnConfirm.Click +=new RoutedEventHandler(OnConfirmClick);
             ui_btnCancel.Click +=new RoutedEventHandler(OnCancelClick);
             ui_btnAddGroup.Click += new RoutedEventHandler(OnAddGroupClick);
          }
@@ -84,7 +84,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
         void OnUnloaded(object sender, RoutedEventArgs e)
         {
             this.Unloaded -= new RoutedEventHandler(OnUnloaded);
-            ui_btnConrifm.Click -= new RoutedEventHandler(OnConrifmClick);
+            ui_btnConfirm.Click -= new RoutedEventHandler(OnConfirmClick);
             ui_btnCancel.Click -= new RoutedEventHandler(OnCancelClick);
             ui_btnAddGroup.Click -= new RoutedEventHandler(OnAddGroupClick);
             GroupCollection.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(GroupCollection_CollectionChanged);
@@ -93,7 +93,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
         void OnLoaded(object sender, RoutedEventArgs e)
         {
             this.Loaded -= new RoutedEventHandler(OnLoaded);
-            ui_btnConrifm.Focus();
+            ui_btnConfirm.Focus();
 
             ui_spnChannelInfo.DataContext = PodCastChannelInfo;
             ui_chbDefault.IsChecked = PodCastChannelInfo.UseDefaultSetting;
@@ -188,7 +188,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
     
           
 
-        private void OnConrifmClick(object sender,RoutedEventArgs e)
+        private void OnConfirmClick(object sender,RoutedEventArgs e)
         {
             if(PodCastCommand==null)
             {

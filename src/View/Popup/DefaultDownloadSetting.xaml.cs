@@ -18,7 +18,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
             InitializeComponent();
 
             this.Loaded += new RoutedEventHandler(OnLoaded);
-            this.ui_btnConrifm.Click += new RoutedEventHandler(OnConrifmClick);
+            this.ui_btnConfirm.Click += new RoutedEventHandler(OnConfirmClick);
             this.ui_btnCancel.Click += new RoutedEventHandler(OnCancelClick);
         }
 
@@ -74,7 +74,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
             Close();
         }
 
-        void OnConrifmClick(object sender,RoutedEventArgs e)
+        void OnConfirmClick(object sender,RoutedEventArgs e)
         {
             RemainedPost = System.Convert.ToInt32(ui_cbbRemainedPost.SelectedValue);
             AutoDownload = System.Convert.ToInt32(ui_cbbAutoDownload.SelectedValue);

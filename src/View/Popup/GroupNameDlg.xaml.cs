@@ -31,7 +31,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
         {
             this.DataContext = this.GroupInfo;
             _newGroupName = newGroupName;
-            ui_btnConrifm.Click += new RoutedEventHandler(ui_btnConrifm_Click);
+            ui_btnConfirm.Click += new RoutedEventHandler(ui_btnConfirm_Click);
             ui_btnCancel.Click += new RoutedEventHandler(ui_btnCancel_Click);
             this.Loaded += new RoutedEventHandler(GroupNameDlg_Loaded);
         }
@@ -57,7 +57,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
             
         }
 
-        void ui_btnConrifm_Click(object sender, RoutedEventArgs e)
+        void ui_btnConfirm_Click(object sender, RoutedEventArgs e)
         {
             this.DialogResult = true;
             this.Close();

@@ -43,7 +43,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 			ui_btnNext.Click += OnNextClick;
 			ui_btnBack.Click += OnBackClick;
 			ui_btnCancel.Click += OnCancelClick;
-			ui_btnConrifm.Click += OnConrifmClick;
+			ui_btnConfirm.Click += OnConfirmClick;
 			ui_lsvChannelList.SelectionChanged += OnChannelListSelectionChanged;
 		}
 
@@ -95,7 +95,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 			}
 		}
 
-        private void OnConrifmClick(object sender, RoutedEventArgs e)
+        private void OnConfirmClick(object sender, RoutedEventArgs e)
         {
             this.DialogResult = true;
             this.Close();
@@ -187,7 +187,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 						ui_btnOpenFile.Visibility = Visibility.Visible;
 						ui_btnBack.Visibility = Visibility.Collapsed;
 						ui_btnNext.Visibility = Visibility.Visible;
-						ui_btnConrifm.Visibility = Visibility.Collapsed;
+						ui_btnConfirm.Visibility = Visibility.Collapsed;
 						ui_tbxOpml.IsReadOnly = true;
 						ui_btnNext.IsEnabled = false;
 					}
@@ -198,7 +198,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 						ui_btnOpenFile.Visibility = Visibility.Collapsed;
 						ui_btnBack.Visibility = Visibility.Collapsed;
 						ui_btnNext.Visibility = Visibility.Visible;
-						ui_btnConrifm.Visibility = Visibility.Collapsed;
+						ui_btnConfirm.Visibility = Visibility.Collapsed;
 						ui_tbxOpml.Focus();
 						ui_tbxOpml.SelectionStart = 0;
 						ui_tbxOpml.IsReadOnly = false;
@@ -213,7 +213,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 						ui_btnOpenFile.Visibility = Visibility.Visible;
 						ui_btnBack.Visibility = Visibility.Collapsed;
 						ui_btnNext.Visibility = Visibility.Visible;
-						ui_btnConrifm.Visibility = Visibility.Collapsed;
+						ui_btnConfirm.Visibility = Visibility.Collapsed;
 						ui_tbxOpml.IsReadOnly = true;
 						ui_btnNext.IsEnabled = true;
 					}
@@ -224,7 +224,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 						ui_btnOpenFile.Visibility = Visibility.Collapsed;
 						ui_btnBack.Visibility = Visibility.Collapsed;
 						ui_btnNext.Visibility = Visibility.Visible;
-						ui_btnConrifm.Visibility = Visibility.Collapsed;
+						ui_btnConfirm.Visibility = Visibility.Collapsed;
 						ui_tbxOpml.IsReadOnly = false;
 						ui_btnNext.IsEnabled = true;
 					}
@@ -234,15 +234,15 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 					ui_dpnStep2.Visibility = Visibility.Visible;
 					ui_btnBack.Visibility = Visibility.Visible;
 					ui_btnNext.Visibility = Visibility.Collapsed;
-					ui_btnConrifm.Visibility = Visibility.Visible;
+					ui_btnConfirm.Visibility = Visibility.Visible;
 					
 					if (ui_lsvChannelList.SelectedItems.Count == 0)
 					{
-						ui_btnConrifm.IsEnabled = false;
+						ui_btnConfirm.IsEnabled = false;
 					}
 					else
 					{
-						ui_btnConrifm.IsEnabled = true;
+						ui_btnConfirm.IsEnabled = true;
 					}
 					break;
 				default:

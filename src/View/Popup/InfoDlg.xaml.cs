@@ -63,7 +63,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 
 		private void InfoDlg_Loaded(object sender, RoutedEventArgs e)
 		{
-			ui_btnConrifm.Focus();
+			ui_btnConfirm.Focus();
 			string desc = this.Desc;
 			this.label.Text = remove_html_tag(desc.Trim());
 		}
@@ -76,7 +76,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 			}
 			return System.Text.RegularExpressions.Regex.Replace(html_str, @"[<][a-z|A-Z|/](.|\n)*?[>]", "");
         }
-        private void ui_btnConrifm_Click(object sender, RoutedEventArgs e)
+        private void ui_btnConfirm_Click(object sender, RoutedEventArgs e)
         {
              this.Close();
         }

@@ -26,7 +26,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
             InitializeComponent();
             Loaded += new RoutedEventHandler(UpdateSettingDlg_Loaded);
 
-            ui_btnConrifm.Click += new RoutedEventHandler(ui_btnConrifm_Click);
+            ui_btnConfirm.Click += new RoutedEventHandler(ui_btnConfirm_Click);
             ui_btnCancel.Click += new RoutedEventHandler(ui_btnCancel_Click);
         }
 
@@ -37,7 +37,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 
         void UpdateSettingDlg_Loaded(object sender, RoutedEventArgs e)
         {
-            ui_btnConrifm.Focus();
+            ui_btnConfirm.Focus();
 
             Loaded -= new RoutedEventHandler(UpdateSettingDlg_Loaded);
 
@@ -56,7 +56,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
         }
 
 
-        private void ui_btnConrifm_Click(object sender, RoutedEventArgs e)
+        private void ui_btnConfirm_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = true;
 
