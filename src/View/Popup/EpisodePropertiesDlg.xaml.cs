@@ -31,22 +31,22 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 
         public bool IsChannelTitleChanged { get; set; }
 
-        private void IninInfoCotnrols()
+        private void InitInfoControls()
         {
             PodcastPostItem ep = this.DataContext as PodcastPostItem;
             if (ep != null)
             {
                 ui_txtEpisodeTitle.Text = ep.Title.ToString();
-                ui_txtPulisher.Text = ep.Author;
+                ui_txtPublisher.Text = ep.Author;
                 ui_txtPodcastTitle.Text = ep.ChannelTitle;
                 ui_txtCategory.Text = ep.Category;
                 if (ep.PublishDate.Year == 1)
                 {
-                    ui_txtPulishYear.Text = string.Empty;
+                    ui_txtPublishYear.Text = string.Empty;
                 }
                 else
                 {
-                    ui_txtPulishYear.Text = ep.PublishDate.Year.ToString();
+                    ui_txtPublishYear.Text = ep.PublishDate.Year.ToString();
                 }
                 ui_txtInfo.Text = ep.Description;
                 ui_chkLastPlayedContinue.IsChecked = ep.IsLastPlayedContinue;
@@ -75,13 +75,13 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                 IsDataChanged = true;
                 return;
             } 
-            if (!string.Equals(_oldItem.Author, ui_txtPulisher.Text))
+            if (!string.Equals(_oldItem.Author, ui_txtPublisher.Text))
             {
                 IsDataChanged = true;
                 return;
             } 
             int year;
-            if (!int.TryParse(ui_txtPulishYear.Text.Trim(), out year))
+            if (!int.TryParse(ui_txtPublishYear.Text.Trim(), out year))
             {
                 year = _oldItem.PublishDate.Year;
             }
@@ -104,7 +104,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 
         private void EpisodePropertiesDlg_Loaded(object sender, RoutedEventArgs e)
         {
-            IninInfoCotnrols();
+            InitInfoControls();
         }
 
         private void ui_btnConfirm_Click(object sender, RoutedEventArgs e)
@@ -116,11 +116,11 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                 if (item != null)
                 {
                     item.Title = ui_txtEpisodeTitle.Text;
-                    item.Author = ui_txtPulisher.Text;
+                    item.Author = ui_txtPublisher.Text;
                     item.ChannelTitle = ui_txtPodcastTitle.Text;
                     item.Category = ui_txtCategory.Text;
                     int year;
-                    int.TryParse(ui_txtPulishYear.Text.Trim(), out year);
+                    int.TryParse(ui_txtPublishYear.Text.Trim(), out year);
                     if (year >= DateTime.MinValue.Year && year <= DateTime.MaxValue.Year)
                     {
                         item.PublishDate = item.PublishDate.AddYears(year - item.PublishDate.Year);
