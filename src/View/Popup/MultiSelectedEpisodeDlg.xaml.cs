@@ -60,7 +60,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 
 			this.fileSize.Text = PodcastUtil.GetFileSize(length);
 
-			this.DIscListHeaderPlaytime.Text = totalTime.ToString();			
+			this.playTime.Text = totalTime.ToString();			
 
 		}
 
