@@ -35,9 +35,9 @@ namespace Evvinor.Plugin.Podcast {
   /// </summary>
   public partial class PodcastManagerView : UserControl {
     private MainVM vm;
-    private TreeListSubView view1;
-    private ThumbnailSubView view2;
-    private ChannelView view3;
+    private TreeListSubView treeListSubView;
+    private ThumbnailSubView thumbnailSubView;
+    private ChannelView channelView;
 
     public bool ServiceCallPodcast;
     public PodcastServiceEpisodeInfo ServiceEpisodeInfo;
@@ -140,32 +140,32 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       try {
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         result = true;
         if (this.vm.CurrentPageType == PageType.Channel) {
-          result = this.view3.ui_lsvPost.SelectedItem != null ? true : false;
+          result = this.channelView.ui_lsvPost.SelectedItem != null ? true : false;
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            result = this.view1.SelectedItems.Count > 0 ? true : false;
+            result = this.treeListSubView.SelectedItems.Count > 0 ? true : false;
           }
           else {
-            result = this.view2.ui_lsvChannels.SelectedItem != null ? true : false;
+            result = this.thumbnailSubView.ui_lsvChannels.SelectedItem != null ? true : false;
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          result = this.view1.SelectedItems.Count > 0 ? true : false;
+          result = this.treeListSubView.SelectedItems.Count > 0 ? true : false;
         }
         else {
           result = false;
@@ -187,31 +187,31 @@ namespace Evvinor.Plugin.Podcast {
           }
         }
 
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         if (this.vm.CurrentPageType == PageType.Channel) {
-          this.view3.OpenWindowsExplorer();
+          this.channelView.OpenWindowsExplorer();
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            this.view1.OpenWindowsExplorer();
+            this.treeListSubView.OpenWindowsExplorer();
           }
           else {
-            this.view2.OpenWindowsExplorer();
+            this.thumbnailSubView.OpenWindowsExplorer();
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          this.view1.OpenWindowsExplorer();
+          this.treeListSubView.OpenWindowsExplorer();
         }
       }
       catch (Exception ex) {
@@ -243,32 +243,32 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       try {
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         result = true;
         if (this.vm.CurrentPageType == PageType.Channel) {
-          result = this.view3.ui_lsvPost.SelectedItem != null ? true : false;
+          result = this.channelView.ui_lsvPost.SelectedItem != null ? true : false;
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            result = this.view1.SelectedItems.Count > 0 ? true : false;
+            result = this.treeListSubView.SelectedItems.Count > 0 ? true : false;
           }
           else {
-            result = this.view2.ui_lsvChannels.SelectedItem != null ? true : false;
+            result = this.thumbnailSubView.ui_lsvChannels.SelectedItem != null ? true : false;
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          result = this.view1.SelectedItems.Count > 0 ? true : false;
+          result = this.treeListSubView.SelectedItems.Count > 0 ? true : false;
         }
         else {
           result = false;
@@ -290,31 +290,31 @@ namespace Evvinor.Plugin.Podcast {
           }
         }
 
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         if (this.vm.CurrentPageType == PageType.Channel) {
-          this.view3.OpenPropertyDlg();
+          this.channelView.OpenPropertyDlg();
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            this.view1.OpenPropertyDlg();
+            this.treeListSubView.OpenPropertyDlg();
           }
           else {
-            this.view2.OpenPropertyDlg();
+            this.thumbnailSubView.OpenPropertyDlg();
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          this.view1.OpenPropertyDlg();
+          this.treeListSubView.OpenPropertyDlg();
         }
       }
       catch (Exception e) {
@@ -345,29 +345,29 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       try {
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         result = true;
         if (this.vm.CurrentPageType == PageType.Channel) {
-          result = this.view3.IsAllSelected == false ? true : false;
+          result = this.channelView.IsAllSelected == false ? true : false;
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            result = this.view1.ui_lsvChannels.HasItems ? this.view1.IsAllSelected == false : false;
+            result = this.treeListSubView.ui_lsvChannels.HasItems ? this.treeListSubView.IsAllSelected == false : false;
           }
           else {
-            if (this.view2.ui_lsvChannels.SelectedItems != null && this.view2.ui_lsvChannels.SelectedItems.Count > 0) {
-              result = (this.view2.ui_lsvChannels.SelectedItems.Count == this.view2.ui_lsvChannels.Items.Count) ? false : true;
+            if (this.thumbnailSubView.ui_lsvChannels.SelectedItems != null && this.thumbnailSubView.ui_lsvChannels.SelectedItems.Count > 0) {
+              result = (this.thumbnailSubView.ui_lsvChannels.SelectedItems.Count == this.thumbnailSubView.ui_lsvChannels.Items.Count) ? false : true;
             }
             else {
               result = true;
@@ -375,7 +375,7 @@ namespace Evvinor.Plugin.Podcast {
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          result = this.view1.IsAllSelected == false ? true : false;
+          result = this.treeListSubView.IsAllSelected == false ? true : false;
         }
         else {
           result = false;
@@ -397,32 +397,32 @@ namespace Evvinor.Plugin.Podcast {
           }
         }
 
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         if (this.vm.CurrentPageType == PageType.Channel) {
-          this.view3.ui_lsvPost.SelectAll();
-          this.view3.IsAllSelected = true;
+          this.channelView.ui_lsvPost.SelectAll();
+          this.channelView.IsAllSelected = true;
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            this.view1.SelectedAllViewSetting();
+            this.treeListSubView.SelectedAllViewSetting();
           }
           else {
-            this.view2.ui_lsvChannels.SelectAll();
+            this.thumbnailSubView.ui_lsvChannels.SelectAll();
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          this.view1.SelectedAllViewSetting();
+          this.treeListSubView.SelectedAllViewSetting();
         }
       }
       catch (Exception e) {
@@ -453,32 +453,32 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       try {
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         result = true;
         if (this.vm.CurrentPageType == PageType.Channel) {
-          result = this.view3.ui_lsvPost.SelectedItem != null ? true : false;
+          result = this.channelView.ui_lsvPost.SelectedItem != null ? true : false;
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            result = this.view1.SelectedItems.Count > 0 ? true : false;
+            result = this.treeListSubView.SelectedItems.Count > 0 ? true : false;
           }
           else {
-            result = this.view2.ui_lsvChannels.SelectedItem != null ? true : false;
+            result = this.thumbnailSubView.ui_lsvChannels.SelectedItem != null ? true : false;
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          result = this.view1.SelectedItems.Count > 0 ? true : false;
+          result = this.treeListSubView.SelectedItems.Count > 0 ? true : false;
         }
         else {
           result = false;
@@ -500,32 +500,32 @@ namespace Evvinor.Plugin.Podcast {
           }
         }
 
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         if (this.vm.CurrentPageType == PageType.Channel) {
-          this.view3.ui_lsvPost.UnselectAll();
-          this.view3.IsAllSelected = false;
+          this.channelView.ui_lsvPost.UnselectAll();
+          this.channelView.IsAllSelected = false;
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            this.view1.UnSelectedViewSetting();
+            this.treeListSubView.UnSelectedViewSetting();
           }
           else {
-            this.view2.ui_lsvChannels.UnselectAll();
+            this.thumbnailSubView.ui_lsvChannels.UnselectAll();
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          this.view1.UnSelectedViewSetting();
+          this.treeListSubView.UnSelectedViewSetting();
         }
       }
       catch (Exception e) {
@@ -556,32 +556,32 @@ namespace Evvinor.Plugin.Podcast {
         }
       }
       try {
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
         result = true;
         if (this.vm.CurrentPageType == PageType.Channel) {
-          result = this.view3.ui_lsvPost.SelectedItem != null ? true : false;
+          result = this.channelView.ui_lsvPost.SelectedItem != null ? true : false;
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            result = this.view1.ui_lsvChannels.HasItems ? this.view1.SelectedItems.Count > 0 : false;
+            result = this.treeListSubView.ui_lsvChannels.HasItems ? this.treeListSubView.SelectedItems.Count > 0 : false;
           }
           else {
-            result = this.view2.ui_lsvChannels.SelectedItem != null ? true : false;
+            result = this.thumbnailSubView.ui_lsvChannels.SelectedItem != null ? true : false;
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          result = this.view1.SelectedItems.Count > 0 ? true : false;
+          result = this.treeListSubView.SelectedItems.Count > 0 ? true : false;
         }
         else {
           result = false;
@@ -622,26 +622,26 @@ namespace Evvinor.Plugin.Podcast {
             }
             try
             {
-                if (this.view1 == null)
+                if (this.treeListSubView == null)
                 {
-                    this.view1 = this.MainListView.TreeListSubView;
+                    this.treeListSubView = this.MainListView.TreeListSubView;
                 }
 
-                if (this.view2 == null)
+                if (this.thumbnailSubView == null)
                 {
-                    this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof(ThumbnailSubView)) as ThumbnailSubView;
+                    this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof(ThumbnailSubView)) as ThumbnailSubView;
                 }
 
-                if (this.view3 == null)
+                if (this.channelView == null)
                 {
-                    this.view3 = this.EpisodeView;
+                    this.channelView = this.EpisodeView;
                 }
 
                 result = true;
                 if (this.vm.CurrentPageType == PageType.Channel)
                 {
-                    result = this.view3.ui_lsvPost.SelectedItem != null ? true : false;
-                    var item = this.view3.ui_lsvPost.SelectedItem as PodcastPostItem;
+                    result = this.channelView.ui_lsvPost.SelectedItem != null ? true : false;
+                    var item = this.channelView.ui_lsvPost.SelectedItem as PodcastPostItem;
                     if (item != null)
                     {
                         if (item.Status == PodcastPostItemStatus.Default ||
@@ -665,10 +665,10 @@ namespace Evvinor.Plugin.Podcast {
                     if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List)
                     {
                         result = false;
-                        if (this.view1.ui_lsvChannels.HasItems && this.view1.SelectedItems != null &&
-                          this.view1.SelectedItems.Count > 0)
+                        if (this.treeListSubView.ui_lsvChannels.HasItems && this.treeListSubView.SelectedItems != null &&
+                          this.treeListSubView.SelectedItems.Count > 0)
                         {
-                            foreach (object selectedItem in this.view1.SelectedItems)
+                            foreach (object selectedItem in this.treeListSubView.SelectedItems)
                             {
                                 var item = selectedItem as PodcastChannelInfo;
                                 if (item != null)
@@ -700,13 +700,13 @@ namespace Evvinor.Plugin.Podcast {
                     }
                     else
                     {
-                        if (this.view2.ui_lsvChannels.HasItems)
+                        if (this.thumbnailSubView.ui_lsvChannels.HasItems)
                         {
                             result = false;
-                            if (this.view2.ui_lsvChannels.SelectedItems != null &&
-                              this.view2.ui_lsvChannels.SelectedItems.Count > 0)
+                            if (this.thumbnailSubView.ui_lsvChannels.SelectedItems != null &&
+                              this.thumbnailSubView.ui_lsvChannels.SelectedItems.Count > 0)
                             {
-                                foreach (PodcastChannelInfo channel in this.view2.ui_lsvChannels.SelectedItems)
+                                foreach (PodcastChannelInfo channel in this.thumbnailSubView.ui_lsvChannels.SelectedItems)
                                 {
                                     if (channel.ChannelState != ChannelStatus.InvalidRssError &&
                                       channel.ChannelState != ChannelStatus.NotPodcastError)
@@ -721,11 +721,11 @@ namespace Evvinor.Plugin.Podcast {
                 }
                 else if (this.vm.CurrentPageType == PageType.Search)
                 {
-                    if (this.view1.SelectedItems != null &&
-                      this.view1.SelectedItems.Count > 0)
+                    if (this.treeListSubView.SelectedItems != null &&
+                      this.treeListSubView.SelectedItems.Count > 0)
                     {
                         result = false;
-                        foreach (var item in this.view1.SelectedItems)
+                        foreach (var item in this.treeListSubView.SelectedItems)
                         {
                             var channel = item as PodcastChannelInfo;
                             if (channel != null)
@@ -768,32 +768,32 @@ namespace Evvinor.Plugin.Podcast {
           }
         }
 
-        if (this.view1 == null) {
-          this.view1 = this.MainListView.TreeListSubView;
+        if (this.treeListSubView == null) {
+          this.treeListSubView = this.MainListView.TreeListSubView;
         }
 
-        if (this.view2 == null) {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
+        if (this.thumbnailSubView == null) {
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof (ThumbnailSubView)) as ThumbnailSubView;
         }
 
-        if (this.view3 == null) {
-          this.view3 = this.EpisodeView;
+        if (this.channelView == null) {
+          this.channelView = this.EpisodeView;
         }
 
 
         if (this.vm.CurrentPageType == PageType.Channel) {
-          this.view3.Copy();
+          this.channelView.Copy();
         }
         else if (this.vm.CurrentPageType == PageType.AllChannel) {
           if (this.vm.ChannelList.CurrentListViewType == ListViewKind.List) {
-            this.view1.Copy();
+            this.treeListSubView.Copy();
           }
           else {
-            this.view2.Copy();
+            this.thumbnailSubView.Copy();
           }
         }
         else if (this.vm.CurrentPageType == PageType.Search) {
-          this.view1.Copy();
+          this.treeListSubView.Copy();
         }
       }
       catch (Exception e) {
@@ -1516,61 +1516,61 @@ namespace Evvinor.Plugin.Podcast {
 
       IList items = new List<object>();
 
-      if (this.view1 == null)
+      if (this.treeListSubView == null)
       {
-          this.view1 = this.MainListView.TreeListSubView;
+          this.treeListSubView = this.MainListView.TreeListSubView;
       }
 
-      if (this.view2 == null)
+      if (this.thumbnailSubView == null)
       {
-          this.view2 = VisualTreeSearch.GetDescendantByType(this, typeof(ThumbnailSubView)) as ThumbnailSubView;
+          this.thumbnailSubView = VisualTreeSearch.GetDescendantByType(this, typeof(ThumbnailSubView)) as ThumbnailSubView;
       }
 
-      if (this.view3 == null)
+      if (this.channelView == null)
       {
-          this.view3 = this.EpisodeView;
+          this.channelView = this.EpisodeView;
       }
 
       if (vm.CurrentPageType == PageType.AllChannel)
       {
           if (vm.ChannelList.CurrentListViewType == ListViewKind.List)
           {
-              if (view1 != null)
+              if (treeListSubView != null)
               {
-                  if (view1.SelectedItems.Count > 0)
+                  if (treeListSubView.SelectedItems.Count > 0)
                   {
-                      items = view1.SelectedItems.ToList();
+                      items = treeListSubView.SelectedItems.ToList();
                   }
               }
           }
           else if (vm.ChannelList.CurrentListViewType == ListViewKind.Thumbnail)
           {
-              if (view2 != null)
+              if (thumbnailSubView != null)
               {
-                  if (view2.ui_lsvChannels.SelectedItems.Count > 0)
+                  if (thumbnailSubView.ui_lsvChannels.SelectedItems.Count > 0)
                   {
-                      items = view2.ui_lsvChannels.SelectedItems;
+                      items = thumbnailSubView.ui_lsvChannels.SelectedItems;
                   }
               }
           }
       }
       else if (vm.CurrentPageType == PageType.Channel)
       {
-          if (view3 != null)
+          if (channelView != null)
           {
-              if (view3.ui_lsvPost.SelectedItems.Count > 0)
+              if (channelView.ui_lsvPost.SelectedItems.Count > 0)
               {
-                  items = view3.ui_lsvPost.SelectedItems;
+                  items = channelView.ui_lsvPost.SelectedItems;
               }
           }
       }
       else if (vm.CurrentPageType == PageType.Search)
       {
-              if (view1 != null)
+              if (treeListSubView != null)
               {
-                  if (view1.SelectedItems.Count > 0)
+                  if (treeListSubView.SelectedItems.Count > 0)
                   {
-                      items = view1.SelectedItems.ToList();
+                      items = treeListSubView.SelectedItems.ToList();
                   }
               }
       }
@@ -1595,22 +1595,22 @@ namespace Evvinor.Plugin.Podcast {
               if (vm.CurrentPageType == PageType.AllChannel &&
                   vm.ChannelList.CurrentListViewType == ListViewKind.List)
               {
-                  if (this.view1.IsAllSelected)
+                  if (this.treeListSubView.IsAllSelected)
                   {
-                      this.view1.UnSelectedViewSetting();
-                      if (this.view1.ui_lsvChannels.Items.Count == 0 && this.view1.SidebarItem != null)
+                      this.treeListSubView.UnSelectedViewSetting();
+                      if (this.treeListSubView.ui_lsvChannels.Items.Count == 0 && this.treeListSubView.SidebarItem != null)
                       {
-                          this.view1.SidebarItem.UpdateItemCount = 0;
-                          if (this.view1.SidebarItem.IsUsedUpdateAnimation)
+                          this.treeListSubView.SidebarItem.UpdateItemCount = 0;
+                          if (this.treeListSubView.SidebarItem.IsUsedUpdateAnimation)
                           {
-                              this.view1.SidebarItem.IsUsedUpdateAnimation = false;
+                              this.treeListSubView.SidebarItem.IsUsedUpdateAnimation = false;
                           }
                       }
                   }
               }
               else if (vm.CurrentPageType == PageType.Channel)
               {
-                  view3.IsAllSelected = false;
+                  channelView.IsAllSelected = false;
               }
 
               this.MainListView.TreeListSubView.UpdateSideBarItem();
@@ -1625,17 +1625,17 @@ namespace Evvinor.Plugin.Podcast {
       {
           Podcast.Plugin.EvvinorLogger.Log(ex.Message);
       }
-      if (this.view1.Visibility == Visibility.Visible)
+      if (this.treeListSubView.Visibility == Visibility.Visible)
       {
-          this.view1.ui_lsvChannels.Focus();
+          this.treeListSubView.ui_lsvChannels.Focus();
       }
-      else if (this.view2.Visibility == Visibility.Visible)
+      else if (this.thumbnailSubView.Visibility == Visibility.Visible)
       {
-          this.view2.ui_lsvChannels.Focus();
+          this.thumbnailSubView.ui_lsvChannels.Focus();
       }
-      else if (this.view3.Visibility == Visibility.Visible)
+      else if (this.channelView.Visibility == Visibility.Visible)
       {
-          this.view3.ui_lsvPost.Focus();
+          this.channelView.ui_lsvPost.Focus();
       }
 
     }
