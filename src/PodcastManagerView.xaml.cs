@@ -1366,7 +1366,7 @@ namespace Evvinor.Plugin.Podcast {
       }
     }
 
-    private void ui_btnUpdateChanel_Click(object sender, RoutedEventArgs e) {
+    private void ui_btnUpdateChannel_Click(object sender, RoutedEventArgs e) {
       var arg = new DownloadSettingArgs();
       this.PodCastCommand.Execute(arg);
     }
