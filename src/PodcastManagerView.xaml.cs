@@ -806,7 +806,7 @@ namespace Evvinor.Plugin.Podcast {
     #endregion 
 
     public DisplayInfo DisplayStatusbar = new DisplayInfo();
-    private double _volumtemp = 0.3;
+    private double _volumeBeforeMute = 0.3;
 
     public static readonly DependencyProperty PodCastCommandProperty =
         DependencyProperty.Register("PodCastCommand", typeof(ICommand),
@@ -1191,10 +1191,10 @@ namespace Evvinor.Plugin.Podcast {
       if (e.Key == Key.M) {
         if (Podcast.Plugin.PluginHost.Player.IsMute) {
           Podcast.Plugin.PluginHost.Player.IsMute = false;
-          Podcast.Plugin.PluginHost.Player.Volume = _volumtemp;
+          Podcast.Plugin.PluginHost.Player.Volume = _volumeBeforeMute;
         }
         else {
-          _volumtemp = Podcast.Plugin.PluginHost.Player.Volume;
+          _volumeBeforeMute = Podcast.Plugin.PluginHost.Player.Volume;
           Podcast.Plugin.PluginHost.Player.IsMute = true;
           Podcast.Plugin.PluginHost.Player.Volume = 0;
         }
