@@ -295,11 +295,11 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 			}
 		}
 
-		private void HeaderCheckBoxSelection(bool isSection)
+		private void HeaderCheckBoxSelection(bool isChecked)
 		{
 			var content = VisualTreeSearch.GetDescendantByType(ui_lsvChannelList, typeof(CheckBox)) as CheckBox;
 			if (content != null)
-				content.IsChecked = isSection;
+				content.IsChecked = isChecked;
 		}
 
 		private void ui_lsvChannelList_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
@@ -350,9 +350,9 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 			foreach (PodcastChannelInfo info in infos)
 			{
                 bool bDuplicated = false;
-                foreach (PodcastChannelInfo aa in ImportChannelCollection)
+                foreach (PodcastChannelInfo importedChannel in ImportChannelCollection)
                 {
-                    string CalcURL = aa.ChannelURL;
+                    string CalcURL = importedChannel.ChannelURL;
                     CalcURL = CalcURL.Replace(" ", "");
                     if (info.ChannelURL.Replace(" ", "").ToUpper() == CalcURL.ToUpper())
                     {

@@ -50,10 +50,10 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                 ChannelItems.Add(item);
             }
 
-            CbbItem _defautitem = new CbbItem();
-            _defautitem.ItemValue = 0;
-            _defautitem.ItemString = Evvinor.Locale.Resources.Res.MNU_UseDefaultSetting;
-            ItemsCollection.Add(_defautitem);
+            CbbItem defaultItem = new CbbItem();
+            defaultItem.ItemValue = 0;
+            defaultItem.ItemString = Evvinor.Locale.Resources.Res.MNU_UseDefaultSetting;
+            ItemsCollection.Add(defaultItem);
 
             for (int c = 1; c <= 5; c += 2)
             {
