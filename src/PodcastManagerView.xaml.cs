@@ -872,16 +872,16 @@ namespace Evvinor.Plugin.Podcast {
         return;
       }
 
-      if (((FrameworkElement)btnTransferDevice).ContextMenu != null) {
-        if (((FrameworkElement)btnTransferDevice).ContextMenu != null) {
-          ((FrameworkElement)btnTransferDevice).ContextMenu.PlacementTarget = btnTransferDevice;
-          ((FrameworkElement)btnTransferDevice).ContextMenu.Placement = PlacementMode.Bottom;
-          ((FrameworkElement)btnTransferDevice).ContextMenu.IsOpen = true;
+      if (btnTransferDevice.ContextMenu != null) {
+        if (btnTransferDevice.ContextMenu != null) {
+          btnTransferDevice.ContextMenu.PlacementTarget = btnTransferDevice;
+          btnTransferDevice.ContextMenu.Placement = PlacementMode.Bottom;
+          btnTransferDevice.ContextMenu.IsOpen = true;
         }
       }
       else {
         try {
-          var param = ((FrameworkElement)btnTransferDevice).Tag as PodcastDeviceDriveInfo;
+          var param = btnTransferDevice.Tag as PodcastDeviceDriveInfo;
           if (param != null) {
             var items = GetTransferItem();
             if (items.Count > 0) {
@@ -1102,8 +1102,8 @@ namespace Evvinor.Plugin.Podcast {
     }
 
     public void Update_btnTransferDevice() {
-      ((FrameworkElement)btnTransferDevice).ClearValue(FrameworkElement.ContextMenuProperty);
-      ((FrameworkElement)btnTransferDevice).ClearValue(FrameworkElement.TagProperty);
+      btnTransferDevice.ClearValue(FrameworkElement.ContextMenuProperty);
+      btnTransferDevice.ClearValue(FrameworkElement.TagProperty);
 
       MenuItem transferMenu = new MenuItem();
       transferMenu.Header = Res.MNU_TransferDevice;
@@ -1123,11 +1123,11 @@ namespace Evvinor.Plugin.Podcast {
           contextMenu.Items.Add(item);
         }
 
-        ((FrameworkElement)btnTransferDevice).ContextMenu = contextMenu;
+        btnTransferDevice.ContextMenu = contextMenu;
       }
       else {
         vm.TransferDevice = Res.MNU_TransferDevice;
-        ((FrameworkElement)btnTransferDevice).Tag = transferMenu.Tag;
+        btnTransferDevice.Tag = transferMenu.Tag;
       }
 
       transferMenu = null;

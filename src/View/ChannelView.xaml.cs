@@ -1153,7 +1153,7 @@ namespace Evvinor.Plugin.Podcast.View
                     if(iClickedHeaderIndex < 0)
                         iClickedHeaderIndex = 2;
                     int insertingIndex = iClickedHeaderIndex > 1 ? iClickedHeaderIndex : 2;
-                    dataGrid.Columns.Insert(insertingIndex, selectedColumn as GridViewColumn);
+                    dataGrid.Columns.Insert(insertingIndex, selectedColumn);
 
                     // Column 넣는 순서를 Setting 에 저장함.             
                     columnList.Remove(selectedColumn);
@@ -1195,7 +1195,7 @@ namespace Evvinor.Plugin.Podcast.View
 
             if (removedColumn != null)
             {
-                dataGrid.Columns.Remove(removedColumn as GridViewColumn);
+                dataGrid.Columns.Remove(removedColumn);
                 
                 Settings.Default.EpisodeViewColumnHeaders.Remove(GetResourceName(removedColumn.HeaderInfo));
 

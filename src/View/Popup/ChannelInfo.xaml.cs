@@ -221,7 +221,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
             PodCastCommand.Execute(getNewGroupNameArgs);
             
             GroupNameDlg ui_nameDlg = new GroupNameDlg(getNewGroupNameArgs.NewGroupName);
-            EvvinorPopupFrame.Show(Application.Current.MainWindow, ui_nameDlg as UserControl, PodcastConstFactory.ADDGROUP, true);
+            EvvinorPopupFrame.Show(Application.Current.MainWindow, ui_nameDlg, PodcastConstFactory.ADDGROUP, true);
 
             if (ui_nameDlg.DialogResult == true)
             {
