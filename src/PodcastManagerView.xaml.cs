@@ -1296,8 +1296,7 @@ namespace Evvinor.Plugin.Podcast {
     }
 
     private void Border_ToolBar_SizeChanged(object sender, SizeChangedEventArgs e) {
-      var afterSize = e.NewSize;
-      if (afterSize.Width - this.ui_grdToolbar_LeftPanel.ActualWidth < 80) {
+      if (e.NewSize.Width - this.ui_grdToolbar_LeftPanel.ActualWidth < 80) {
         this.ui_tbSearch.Visibility = Visibility.Hidden;
         this.ui_dpViewMode.Visibility = Visibility.Hidden;
       }

@@ -2183,8 +2183,7 @@ namespace Evvinor.Plugin.Podcast.View
                 FileInfo imageFile = new FileInfo(channelInfoVM.ChannelInfo.LocalImagePath);
                 if (imageFile.Exists)
                 {
-                    byte[] imageData = File.ReadAllBytes(imageFile.FullName);
-                    return imageData;
+                    return File.ReadAllBytes(imageFile.FullName);
                 }
             }
 

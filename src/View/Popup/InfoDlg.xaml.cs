@@ -64,8 +64,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 		private void InfoDlg_Loaded(object sender, RoutedEventArgs e)
 		{
 			ui_btnConfirm.Focus();
-			string desc = this.Desc;
-			this.label.Text = remove_html_tag(desc.Trim());
+			this.label.Text = remove_html_tag(this.Desc.Trim());
 		}
 
 		private string remove_html_tag(string html_str)
