@@ -40,7 +40,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
                 ui_txtPublisher.Text = ep.Author;
                 ui_txtPodcastTitle.Text = ep.ChannelTitle;
                 ui_txtCategory.Text = ep.Category;
-                if (ep.PublishDate.Year == 1)
+                if (ep.PublishDate.Year == DateTime.MinValue.Year)
                 {
                     ui_txtPublishYear.Text = string.Empty;
                 }
