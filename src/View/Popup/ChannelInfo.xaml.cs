@@ -192,7 +192,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
         {
             if(PodCastCommand==null)
             {
-                throw new NotSupportedException("ChannelInfo:OnConrifmClick PodCastCommand binding fail");
+                throw new NotSupportedException("ChannelInfo:OnConfirmClick PodCastCommand binding fail");
             }
             PodcastGroupInfo groupInfo = ui_cbbGroup.SelectedItem as PodcastGroupInfo;
             if (groupInfo!=null)
