@@ -46,7 +46,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 {
     public class MainVM : VMBase, IMainModule, IDropTarget, IDragSource
     {
-        public enum ExistMedeia
+        public enum ExistMedia
         {
             NONE,
             EXIST,
@@ -1855,7 +1855,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
         {
         }
 
-        public ExistMedeia ExistMediaInDevice(IEnumerable<PodcastPostItem> items, PodcastDeviceDriveInfo device, List<PodcastPostItem> transferItems)
+        public ExistMedia ExistMediaInDevice(IEnumerable<PodcastPostItem> items, PodcastDeviceDriveInfo device, List<PodcastPostItem> transferItems)
         {
             IDeviceHelper deviceHelper = Podcast.Plugin.PluginHost.DeviceCenter.GetDeviceHelper(device.DeviceConnectionInfo.Parent);
 
@@ -1939,14 +1939,14 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
             if (allExist)
             {
-                return ExistMedeia.ALL;
+                return ExistMedia.ALL;
             }
             else if (noneExist)
             {
-                return ExistMedeia.NONE;
+                return ExistMedia.NONE;
             }
 
-            return ExistMedeia.EXIST;
+            return ExistMedia.EXIST;
         }
 
         private void SendPostToDevice(IEnumerable<PodcastPostItem> requestItems, PodcastDeviceDriveInfo device)
