@@ -1868,10 +1868,10 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 foreach (var post in items)
                 {
                     string channelFolder = folderEpisode + "\\" + PodcastUtil.ConvertAvailableFileName(post.ChannelTitle);
-                    string poddcastFilePath = deviceHelper.IsExistFileInDevice(device.DeviceConnectionInfo, channelFolder,
+                    string podcastFilePath = deviceHelper.IsExistFileInDevice(device.DeviceConnectionInfo, channelFolder,
                         PodcastUtil.ConvertAvailableFileName(post.ChannelTitle) + ".xml", false, true);
 
-                    if (poddcastFilePath == null)
+                    if (podcastFilePath == null)
                     {
                         transferItems.Add(post);
                         allExist = false;
@@ -1879,7 +1879,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     }
 
                     StringBuilder sb = new StringBuilder();
-                    StreamReader f = File.OpenText(poddcastFilePath);
+                    StreamReader f = File.OpenText(podcastFilePath);
                     string line = null;
 
                     while ((line = f.ReadLine()) != null)
@@ -2554,7 +2554,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             }
             else
             {
-                bool ischanelplaystopped = false;
+                bool isChannelPlayStopped = false;
 
                 foreach (PodcastChannelInfo channelInfo in ChannelList.ChannelCollection)
                 {
@@ -2563,11 +2563,11 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         if (postItem.Media.FilePath == player.Source)
                         {
                             postItem.PlayStatus = PostPlayStatus.Stop;
-                            ischanelplaystopped = true;
+                            isChannelPlayStopped = true;
                             break;
                         }
                     }
-                    if (ischanelplaystopped)
+                    if (isChannelPlayStopped)
                     {
                         channelInfo.ChannelPlayState = PostPlayStatus.Stop;
                         break;
