@@ -1479,9 +1479,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                             CommonSettings.DoNotAskLater = dlg.IsChecked;
                             Settings.Default.Save();
                         }
-                        catch (Exception BannerError)
+                        catch (Exception ex)
                         {
-                            THNRLogger.Log(BannerError.Message);
+                            THNRLogger.Log(ex.Message);
                         }
 
                         if (dlg.DialogResult)
@@ -1508,9 +1508,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                             CommonSettings.DoNotAskLater = dlg.IsChecked;
                             Settings.Default.Save();
                         }
-                        catch (Exception BannerError)
+                        catch (Exception ex)
                         {
-                            THNRLogger.Log(BannerError.Message);
+                            THNRLogger.Log(ex.Message);
                         }
 
                         if (dlg.DialogResult)
@@ -1545,9 +1545,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                             CommonSettings.DoNotAskLater = dlg.IsChecked;
                             Settings.Default.Save();
                         }
-                        catch (Exception BannerError)
+                        catch (Exception ex)
                         {
-                            THNRLogger.Log(BannerError.Message);
+                            THNRLogger.Log(ex.Message);
                         }
 
                         if (dlg.DialogResult)
@@ -2749,9 +2749,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         SubViewChangedEvent(data.Mode);
                 }
             }
-            catch (Exception ss)
+            catch (Exception ex)
             {
-                System.Windows.MessageBox.Show(ss.Message);
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
         
@@ -2881,9 +2881,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     }
                 }
             }
-            catch (Exception es)
+            catch (Exception ex)
             {
-                THNRLogger.Log(es.Message);
+                THNRLogger.Log(ex.Message);
             }
         }
         #endregion
