@@ -2412,7 +2412,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             }
         }
 
-        private void Player_Played(IMediaPlayControl obj)
+        private void Player_Played(IMediaPlayControl player)
         {
             if (null == Podcast.Plugin.PluginHost || null == Podcast.Plugin.PluginHost.Player)
             {
@@ -2427,8 +2427,6 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 }
                 return;
             }
-
-            IMediaPlayControl player = obj as IMediaPlayControl;
 
             foreach (PodcastPostItem postItem in this._PlayList)
             {
@@ -2484,14 +2482,12 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             }
         }
 
-        private void Player_Paused(IMediaPlayControl obj)
+        private void Player_Paused(IMediaPlayControl player)
         {
             if (null == Podcast.Plugin.PluginHost || null == Podcast.Plugin.PluginHost.Player || Podcast.Plugin.PluginHost.Player.OwnerPlugin != Podcast.Plugin)
             {
                 return;
             }
-
-            IMediaPlayControl player = obj as IMediaPlayControl;
 
             foreach (PodcastPostItem postItem in this._PlayList)
             {
@@ -2524,14 +2520,12 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             }
         }
 
-        private void Player_Ended(IMediaPlayControl obj)
+        private void Player_Ended(IMediaPlayControl player)
         {
             if (null == Podcast.Plugin.PluginHost || null == Podcast.Plugin.PluginHost.Player || Podcast.Plugin.PluginHost.Player.OwnerPlugin != Podcast.Plugin)
             {
                 return;
             }
-
-            IMediaPlayControl player = obj as IMediaPlayControl;
 
             if (Podcast.Plugin.PluginHost.Player.PlayListProvider != null)
             {
