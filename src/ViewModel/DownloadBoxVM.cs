@@ -125,7 +125,6 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
         protected override bool Command_CanExecute(object arg)
         {
-            PodcastCommandArgs args = arg as PodcastCommandArgs;
             return true;
         }
 
@@ -134,8 +133,6 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             PodcastCommandArgs args = arg as PodcastCommandArgs;
             if (args != null)
             {
-                var command = args.CommandName;
-
                 _mainMethods.MainCommand(args);
             }
         }

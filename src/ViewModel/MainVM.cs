@@ -2438,7 +2438,6 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     ChannelList.UpdateUnreadPostCount(postItem.ChannelURL);
 
                     string title = postItem.Title;
-                    string author = postItem.Author;
                     string channelTitle = postItem.ChannelTitle;
 
                     Podcast.Plugin.PluginHost.Player.DisplayMessageMain = string.Format("{0} | {1}", title, channelTitle);
@@ -2587,7 +2586,6 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     ChannelList.UpdateUnreadPostCount(postItem.ChannelURL);
 
                     string title = postItem.Title;
-                    string author = postItem.Author;
                     string channelTitle = postItem.ChannelTitle;
 
                     Podcast.Plugin.PluginHost.Player.DisplayMessageMain = string.Format("{0} | {1}", title, channelTitle);
@@ -2620,7 +2618,6 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     ChannelList.UpdateUnreadPostCount(postItem.ChannelURL);
 
                     string title = postItem.Title;
-                    string author = postItem.Author;
                     string channelTitle = postItem.ChannelTitle;
 
                     Podcast.Plugin.PluginHost.Player.DisplayMessageMain = string.Format("{0} | {1}", title, channelTitle);
