@@ -2320,7 +2320,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             }
 
             int postItemIndex = data.PlayIndex;
-            List<PodcastPostItem> _PlayList = new List<PodcastPostItem>();
+            List<PodcastPostItem> playList = new List<PodcastPostItem>();
             foreach (PodcastPostItem podcastItem in data.PostItems)
             {
                 if (podcastItem.Media.FilePath != null && podcastItem.Media.FilePath.Length > 0)
@@ -2339,7 +2339,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     }
                     else
                     {
-                        _PlayList.Add(podcastItem);
+                        playList.Add(podcastItem);
                     }
                 }
                 else
@@ -2348,15 +2348,15 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 }
             }
 
-            if (_PlayList.Count < 1)
+            if (playList.Count < 1)
             {
                 return;
             }
 
-            postItemIndex = (postItemIndex >= 0 && postItemIndex < data.PostItems.Count) ? Math.Max(_PlayList.IndexOf(data.PostItems[postItemIndex]), 0) : 0;
+            postItemIndex = (postItemIndex >= 0 && postItemIndex < data.PostItems.Count) ? Math.Max(playList.IndexOf(data.PostItems[postItemIndex]), 0) : 0;
 
             // 재생되있는 리스트와 새로 생성된 리스트가 같으면(처음 Podcast를 재생한 경우나 채널이 바뀌면 새로생성) true
-            bool isSameList = ((PodcastUtil.ComparePlayList(this._PlayList, _PlayList)) &&
+            bool isSameList = ((PodcastUtil.ComparePlayList(this._PlayList, playList)) &&
                                (Podcast.Plugin.PluginHost.Player.OwnerPlugin == Podcast.Plugin));
             if (Podcast.Plugin.PluginHost.Player.PlayListProvider == null ||
                 Podcast.Plugin.PluginHost.Player.PlayListProvider.GetType().Equals(typeof(PodcastPlayListProvider)) == false)
@@ -2387,7 +2387,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 //새로운 리스트 처리 부분
                 //data.PostItems에서 넘어오지 않고 다시 생성되면서 리스트의 재생되는 순서가 바뀌었기 때문에 재생이 다시 됨
                 this._PlayList.Clear();
-                this._PlayList = _PlayList;
+                this._PlayList = playList;
 
                 Podcast.Plugin.PluginHost.Player.Stop();
                 Podcast.Plugin.PluginHost.Player.Close();
