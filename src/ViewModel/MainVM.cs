@@ -605,7 +605,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
         private bool IsOnlyVideoDataPost(IList items)
         {
-            bool isOnlyVideoDataPost = false;
+            bool hasAudioPost = false;
 
             foreach (object target in items)
             {
@@ -616,7 +616,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     {
                         if (postItem.Media.MediaType == MediaType.Audio)
                         {
-                            isOnlyVideoDataPost = true;
+                            hasAudioPost = true;
                             break;
                         }
                     }
@@ -632,7 +632,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         {
                             if (postItem.Media.MediaType == MediaType.Audio)
                             {
-                                isOnlyVideoDataPost = true;
+                                hasAudioPost = true;
                                 break;
                             }
                         }
@@ -647,20 +647,20 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         {
                             if (postItem.Media.MediaType == MediaType.Audio)
                             {
-                                isOnlyVideoDataPost = true;
+                                hasAudioPost = true;
                                 break;
                             }
                         }
                     }
 
-                    if (isOnlyVideoDataPost)
+                    if (hasAudioPost)
                     {
                         break;
                     }
                 }
             }
 
-            return !isOnlyVideoDataPost;
+            return !hasAudioPost;
         }
 
         private void BurnAudioCD(IList items)
@@ -1028,9 +1028,9 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             if (File.Exists(filePath.ToString()))
             {
                 string fileFormatName = "{0} ({1}){2}";
-                string directoryPath = Path.GetFileNameWithoutExtension(filePath.ToString());
+                string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(filePath.ToString());
 
-                StringBuilder fileName = new StringBuilder(string.Format(fileFormatName, directoryPath, (++i).ToString(), Path.GetExtension(filePath.ToString())));
+                StringBuilder fileName = new StringBuilder(string.Format(fileFormatName, fileNameWithoutExtension, (++i).ToString(), Path.GetExtension(filePath.ToString())));
                 StringBuilder currentPath = new StringBuilder(string.Format(@"{0}\{1}", Path.GetDirectoryName(filePath.ToString()), fileName.ToString()));
 
                 if (File.Exists(currentPath.ToString()))
@@ -2136,7 +2136,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             if (data != null)
             {
                 bool isPostItemExist = false;
-                bool isDownloadedPostItemExist = false;
+                bool isNotDownloadedPostItemExist = false;
                 bool isChannel = false;
 
                 foreach (var target in data.Target)
@@ -2153,7 +2153,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         }
                         else
                         {
-                            isDownloadedPostItemExist = true;
+                            isNotDownloadedPostItemExist = true;
                         }
                     }
                     else if (target is PodcastDownloadInfo)
@@ -2171,7 +2171,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         }
                         else
                         {
-                            isDownloadedPostItemExist = true;
+                            isNotDownloadedPostItemExist = true;
                         }
                     }
                     else if (target is PodcastChannelInfo)
@@ -2188,7 +2188,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                             }
                             else
                             {
-                                isDownloadedPostItemExist = true;
+                                isNotDownloadedPostItemExist = true;
                             }
                         }
                     }
@@ -2196,7 +2196,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
                 if (isPostItemExist)
                 {
-                    if (isDownloadedPostItemExist)
+                    if (isNotDownloadedPostItemExist)
                     {
                         string message = Res.MSG_PodcastNotDownloadFile + "\n" +
                                             Res.MSG_PodcastSendDeviceOnlyComplete;
