@@ -167,12 +167,12 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     return;
                 }
                 
-                bool bError = true;
+                bool bNewDownload = true;
                 foreach (var download in DownloadFileCollection.ToArray())
                 {
                     if (download.PostInfo == postItem)
                     {
-                        bError = false;
+                        bNewDownload = false;
                         if (download.DownloadStatus == PodcastDownloadStatus.Cancel
                             || download.DownloadStatus == PodcastDownloadStatus.Error)
                         {
@@ -193,7 +193,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                     }
                 }
 
-                if (bError)
+                if (bNewDownload)
                 {
                     DownloadingStatus = PodcastDownloadStatus.Downloading;
                     PodcastDownloadInfo downloadInfo = new PodcastDownloadInfo();
