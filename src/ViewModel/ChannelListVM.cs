@@ -28,7 +28,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
         private ObservableCollection<PodcastChannelInfo> _channelCollection = null;
         private ObservableCollection<PodcastGroupInfo> _groupCollection = null;
         private LibraryAreaItem _selectedItem = null;
-        private string _searchMusicText = null;
+        private string _searchText = null;
         private EventHandler _searchCompleted;
 
         public IMainModule MainVM
@@ -38,12 +38,12 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
         public string SearchText
         {
-            get { return _searchMusicText; }
+            get { return _searchText; }
             set
             {
-                if (_searchMusicText != value)
+                if (_searchText != value)
                 {
-                    _searchMusicText = value;
+                    _searchText = value;
                     UpdateChannelListData(value);
                     OnPropertyChanged("SearchText");
                 }
@@ -1010,12 +1010,12 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             get
             {
                 if (_SortingCommand == null)
-                    _SortingCommand = new RelayCommand(this.OnSelectionChangedCommand_Execute);
+                    _SortingCommand = new RelayCommand(this.OnSortingCommand_Execute);
                 return _SortingCommand;
             }
         }
 
-        private void OnSelectionChangedCommand_Execute(object direction)
+        private void OnSortingCommand_Execute(object direction)
         {
 
             if (direction == null)
