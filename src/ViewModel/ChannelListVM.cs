@@ -721,11 +721,11 @@ namespace Evvinor.Plugin.Podcast.ViewModel
         {
             if (channelInfo == null || channelInfo.InUpdateProcess || channelInfo.SubscriptChannel == false)
                 return;
-            PodcastFeedTask myloadRss = new PodcastFeedTask(channelInfo, isCheckPublishDate); 
-            myloadRss.Url = channelInfo.ChannelURL;
-            myloadRss.Completed += PodcastUpdateFeedCompleted;
+            PodcastFeedTask feedTask = new PodcastFeedTask(channelInfo, isCheckPublishDate); 
+            feedTask.Url = channelInfo.ChannelURL;
+            feedTask.Completed += PodcastUpdateFeedCompleted;
 
-            _mainMethods.AsyncFeedRss(myloadRss);
+            _mainMethods.AsyncFeedRss(feedTask);
         }
 
 
@@ -734,11 +734,11 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             if (channelURL == null || channelURL.Length == 0 || _mainMethods.CheckChannelExist(channelURL) != null)
                 return false;
 
-            PodcastFeedTask myloadRss = new PodcastFeedTask(null, false);
-            myloadRss.Url = channelURL;
-            myloadRss.Completed += PodcastAddFeedCompleted;
+            PodcastFeedTask feedTask = new PodcastFeedTask(null, false);
+            feedTask.Url = channelURL;
+            feedTask.Completed += PodcastAddFeedCompleted;
 
-            _mainMethods.AsyncFeedRss(myloadRss);
+            _mainMethods.AsyncFeedRss(feedTask);
 
             return true;
         }
@@ -787,11 +787,11 @@ namespace Evvinor.Plugin.Podcast.ViewModel
             LibraryAreaItemList.Clear();
             searchText = searchText.Replace(" ", "");
 
-            string channelFilter = string.Empty;
+            string postFilter = string.Empty;
             bool isSearchWindow = false;
             if(searchText.Length > 0)
             {
-                channelFilter = string.Format("{0} LIKE '%{1}%'", "Title", EscapeFilterLikeValue(searchText));
+                postFilter = string.Format("{0} LIKE '%{1}%'", "Title", EscapeFilterLikeValue(searchText));
                 isSearchWindow = true;
             }
             DataTable groupTable = Podcast.Plugin.PluginHost.PodcastDB.GroupsTable;
@@ -837,7 +837,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                         DataTable postTable = Podcast.Plugin.PluginHost.PodcastDB.PostsTable;
                         if (postTable != null)
                         {
-                            DataRow[] postRows = postTable.Select(channelFilter, string.Empty);
+                            DataRow[] postRows = postTable.Select(postFilter, string.Empty);
                             foreach (DataRow postRow in postRows)
                             {
                                 try
