@@ -595,7 +595,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
 
         private void CancelSubscriptChannelForService(PodcastChannelInfo channel)
         {
-            PodcastManagerView managerView = (object)Podcast.Plugin.MainView as PodcastManagerView;
+            PodcastManagerView managerView = Podcast.Plugin.MainView as PodcastManagerView;
             if (managerView != null && managerView.ServiceCallPodcast == true)
             {
                 managerView.ServiceCallPodcast = false;
