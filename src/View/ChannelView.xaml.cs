@@ -918,7 +918,7 @@ namespace Evvinor.Plugin.Podcast.View
                 // Width Setting
                 if (Settings.Default.EpisodeViewColumnHeaderSize.Count == 0)
                 {
-                    AutoRowSize_Click(null, null);
+                    AutoFitColumns_Click(null, null);
                 }
                 else
                 {
@@ -1089,10 +1089,10 @@ namespace Evvinor.Plugin.Podcast.View
             columnList.Clear();
             columnList = unMatchedColumnList;
 
-            AutoRowSize_Click(null, null);
+            AutoFitColumns_Click(null, null);
         }
 
-        private void AutoRowSize_Click(object sender, RoutedEventArgs e)
+        private void AutoFitColumns_Click(object sender, RoutedEventArgs e)
         {
             GridView gridView = ui_lsvPost.View as GridView;
 

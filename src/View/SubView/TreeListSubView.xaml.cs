@@ -2365,13 +2365,13 @@ namespace Evvinor.Plugin.Podcast.View.SubView
 				}
 				this.columnList.Clear();
 				this.columnList = list;
-				this.AutoRowSize_Click(null, null);
+				this.AutoFitColumns_Click(null, null);
 			}
 			catch
 			{
 			}
 		}
-		private void AutoRowSize_Click(object sender, RoutedEventArgs e)
+		private void AutoFitColumns_Click(object sender, RoutedEventArgs e)
 		{
 			GridViewColumnCollection columns = this.ui_lsvChannels.Columns;
 			foreach (GridViewColumn gridViewColumn in columns)
