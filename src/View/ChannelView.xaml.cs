@@ -82,7 +82,7 @@ namespace Evvinor.Plugin.Podcast.View
         private ThumbnailSubView _thumbView;
         private int iClickedHeaderIndex = 0;
 
-        #region Contstructors
+        #region Constructors
 
         public ChannelView()
         {

@@ -2823,7 +2823,7 @@ namespace Evvinor.Plugin.Podcast.ViewModel
                 }
             }
         }
-        #region Save Esisodes Infomation
+        #region Save Episodes Information
         public void OnSaveToDBCommand(PodcastCommandArgs e)
         {
             try
