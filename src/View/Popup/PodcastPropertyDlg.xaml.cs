@@ -21,7 +21,7 @@ namespace Evvinor.Plugin.Podcast.View.Popup
 			InitializeComponent();
 		}
 
-        private void ui_imgThumnail_ImageFailed(object sender, ExceptionRoutedEventArgs e)
+        private void ui_imgThumbnail_ImageFailed(object sender, ExceptionRoutedEventArgs e)
         {
                 this.ui_imgDefault.Visibility = Visibility.Visible;
         }

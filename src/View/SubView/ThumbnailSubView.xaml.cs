@@ -794,12 +794,12 @@ namespace Evvinor.Plugin.Podcast.View.SubView
                             {
                                 return;
                             }
-                            bool hasOnlymusicItem = mainView.HasOnlyMusicItem();
+                            bool hasOnlyMusicItem = mainView.HasOnlyMusicItem();
 
                             PodcastUtil.AddMenuItemByTransferDevice( item,
                                                                      PodcastUtil.ConnectedPodcastDevices,
                                                                      new RoutedEventHandler(DeviceMenuItem_Click),
-                                                                     hasOnlymusicItem);
+                                                                     hasOnlyMusicItem);
                             
                             if (item.Visibility == Visibility.Collapsed)
                             {
